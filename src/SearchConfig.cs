@@ -1,0 +1,491 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Xml;
+
+/// <summary>
+/// Represents the set of options used by the application.
+/// </summary>
+public sealed partial class SearchConfig {
+    private TableCollection _Tables;
+    private ConnectionSettings _Database;
+    private ReplaceMode _ReplaceMode;
+    private TextMatcher.MatchMode _MatchMode;
+    private string _FindString;
+    private string _ReplaceString;
+    private bool _MatchCase;
+    private bool _WholeWord;
+    private bool _WrapAround;
+
+    /// <summary>
+    /// Creates a new instance of the options class.
+    /// </summary>
+    public SearchConfig() {
+        // Defaults matter because Load returns early on a missing file and leaves these values in
+        // place.
+        this.SetDatabase(new ConnectionSettings());
+        this.SetTables(new TableCollection());
+
+        this.SetFindText(string.Empty);
+        this.SetReplaceText(string.Empty);
+        this.SetMatchCase(false);
+        this.SetWholeWord(false);
+        this.SetWrapAround(false);
+        this.SetMatchMode(TextMatcher.MatchMode.Normal);
+        this.SetReplaceMode(ReplaceMode.Find);
+    }
+
+    public TableCollection GetTables() {
+        return this._Tables;
+    }
+
+    public void SetTables(TableCollection value) {
+        this._Tables = value;
+    }
+
+    public ConnectionSettings GetDatabase() {
+        return this._Database;
+    }
+
+    public void SetDatabase(ConnectionSettings value) {
+        this._Database = value;
+    }
+
+    public ReplaceMode GetReplaceMode() {
+        return this._ReplaceMode;
+    }
+
+    public void SetReplaceMode(ReplaceMode value) {
+        this._ReplaceMode = value;
+    }
+
+    public TextMatcher.MatchMode GetMatchMode() {
+        return this._MatchMode;
+    }
+
+    public void SetMatchMode(TextMatcher.MatchMode value) {
+        this._MatchMode = value;
+    }
+
+    public string GetFindText() {
+        return this._FindString;
+    }
+
+    public void SetFindText(string value) {
+        this._FindString = value;
+    }
+
+    public string GetReplaceText() {
+        return this._ReplaceString;
+    }
+
+    public void SetReplaceText(string value) {
+        this._ReplaceString = value;
+    }
+
+    public bool GetMatchCase() {
+        return this._MatchCase;
+    }
+
+    public void SetMatchCase(bool value) {
+        this._MatchCase = value;
+    }
+
+    public bool GetWholeWord() {
+        return this._WholeWord;
+    }
+
+    public void SetWholeWord(bool value) {
+        this._WholeWord = value;
+    }
+
+    public bool GetWrapAround() {
+        return this._WrapAround;
+    }
+
+    public void SetWrapAround(bool value) {
+        this._WrapAround = value;
+    }
+
+    /// <summary>
+    /// Per-user file under local application data, in a product folder and then a company folder.
+    /// </summary>
+    public string GetSettingsPath() {
+        return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), AppBootstrap.AppInfo.GetProductName(), AppBootstrap.AppInfo.GetCompanyName(), @"DbReplace.xml");
+    }
+
+    public void LoadDefault() {
+        this.Load(this.GetSettingsPath());
+    }
+
+    public void Load(string filePath) {
+        var doc = new XmlDocument();
+        // With no resolver, DTDs and external entities in the file are not fetched.
+        doc.XmlResolver = null;
+
+        if (!File.Exists(filePath)) {
+            return; // File does not exist
+        }
+
+        // Malformed XML throws here, before any setting has been changed.
+        doc.Load(filePath);
+
+        // Only the text "true", in any letter case, selects Replace; a missing element or any
+        // other text selects Find.
+        if (ReadText(doc.DocumentElement, "ReplaceAll", String.Empty).ToLower() == "true") {
+            this.SetReplaceMode(ReplaceMode.Replace);
+        } else {
+            this.SetReplaceMode(ReplaceMode.Find);
+        }
+
+        // A missing or unknown method name falls back to Normal.
+        switch (ReadText(doc.DocumentElement, "SearchMethod", String.Empty).ToLower()) {
+            case "regularexpression":
+                this.SetMatchMode(TextMatcher.MatchMode.RegularExpression);
+                break;
+            case "contains":
+                this.SetMatchMode(TextMatcher.MatchMode.Contains);
+                break;
+            case "endswith":
+                this.SetMatchMode(TextMatcher.MatchMode.EndsWith);
+                break;
+            case "startswith":
+                this.SetMatchMode(TextMatcher.MatchMode.StartsWith);
+                break;
+            case "wildcards":
+                this.SetMatchMode(TextMatcher.MatchMode.Wildcards);
+                break;
+            default:
+                this.SetMatchMode(TextMatcher.MatchMode.Normal);
+                break;
+        }
+
+        // This element is read directly under the root; a missing or unknown value falls back to
+        // Access.
+        switch (ReadText(doc.DocumentElement, "ReplaceType", String.Empty).ToLower()) {
+            case "sql":
+                this.GetDatabase().SetDatabaseKind(DatabaseKind.Sql);
+                break;
+            case "mysql":
+                this.GetDatabase().SetDatabaseKind(DatabaseKind.MySql);
+                break;
+            default:
+                this.GetDatabase().SetDatabaseKind(DatabaseKind.Access);
+                break;
+        }
+
+        // The indexer overwrites an earlier value with the same key instead of throwing on
+        // duplicates.
+        foreach (XmlNode subNode in doc.DocumentElement.SelectNodes("ConnectionDetails")) {
+            this.GetDatabase().ConnectionValues[subNode.Name] = subNode.InnerText;
+        }
+
+        // Missing elements give empty strings, never null.
+        this.SetFindText(ReadText(doc.DocumentElement, "FindString", string.Empty));
+        this.SetReplaceText(ReadText(doc.DocumentElement, "ReplaceString", string.Empty));
+
+        // Comparison is case-sensitive: only lowercase "true" sets a flag, so "True" reads as
+        // false.
+        this.SetMatchCase(ReadText(doc.DocumentElement, "IgnoreCase", "false") == "true");
+        this.SetWholeWord(ReadText(doc.DocumentElement, "MatchWholeWord", "false") == "true");
+        this.SetWrapAround(ReadText(doc.DocumentElement, "MatchAll", "false") == "true");
+
+        // The table set is replaced, not merged; a missing node yields an empty collection.
+        this.SetTables(new TableCollection(doc.DocumentElement.SelectSingleNode("SavedConnections")));
+    }
+
+    public void SaveDefault() {
+        this.Save(this.GetSettingsPath());
+    }
+
+    /// <summary>
+    /// The whole document is built in memory and written in one step at the end.
+    /// </summary>
+    public void Save(string filePath) {
+        var doc = new XmlDocument();
+
+        XmlNode rootNode = doc.AppendChild(doc.CreateElement("DbReplace"));
+
+        XmlNode node8 = rootNode.AppendChild(doc.CreateElement("ReplaceAll"));
+        node8.InnerText = this.GetReplaceMode().ToString();
+
+        XmlNode node9 = rootNode.AppendChild(doc.CreateElement("SearchMethod"));
+        node9.InnerText = this.GetMatchMode().ToString();
+
+        XmlNode node10 = rootNode.AppendChild(doc.CreateElement("FindString"));
+        node10.InnerText = this.GetFindText();
+
+        XmlNode node11 = rootNode.AppendChild(doc.CreateElement("ReplaceString"));
+        node11.InnerText = this.GetReplaceText();
+
+        XmlNode node13 = rootNode.AppendChild(doc.CreateElement("IgnoreCase"));
+        node13.InnerText = this.GetMatchCase() ? "true" : "false";
+
+        XmlNode node15 = rootNode.AppendChild(doc.CreateElement("MatchAll"));
+        node15.InnerText = this.GetWrapAround() ? "true" : "false";
+
+        XmlNode node14 = rootNode.AppendChild(doc.CreateElement("MatchWholeWord"));
+        node14.InnerText = this.GetWholeWord() ? "true" : "false";
+
+        XmlNode node100 = rootNode.AppendChild(doc.CreateElement("ConnectionDetails"));
+
+        XmlNode node101 = node100.AppendChild(doc.CreateElement("ReplaceType"));
+        node101.InnerText = this.GetDatabase().GetDatabaseKind().ToString();
+
+        XmlNode connectionDetailsNode = node100.AppendChild(doc.CreateElement("ConnectionValues"));
+        foreach (KeyValuePair<string, string> pair in this.GetDatabase().ConnectionValues) {
+            // Each key becomes an element name, so a key that is not a valid XML name makes
+            // CreateElement throw.
+            connectionDetailsNode.AppendChild(doc.CreateElement(pair.Key)).InnerText = pair.Value;
+        }
+
+        XmlNode savedConnectionsNode = rootNode.AppendChild(doc.CreateElement("SavedConnections"));
+        // Rules are written in the dictionary's enumeration order.
+        foreach (TableRule rule in this.GetTables().Values) {
+            savedConnectionsNode.AppendChild(rule.BuildXml(doc));
+        }
+
+        // The folder may not exist before the first save; CreateDirectory does nothing if it
+        // already does.
+        Directory.CreateDirectory(Path.GetDirectoryName(filePath));
+        doc.Save(filePath);
+    }
+
+    /// <summary>
+    /// Missing or non-numeric text yields 0, because TryParse sets its output to 0 on failure.
+    /// </summary>
+    public static int ReadInt(XmlNode xmlNode, string strNodePath) {
+        var parsed = 0;
+        int.TryParse(ReadText(xmlNode, strNodePath, string.Empty), out parsed);
+        return parsed;
+    }
+
+    /// <summary>
+    /// The path is an XPath relative to xmlNode; InnerText joins the text of all descendants.
+    /// </summary>
+    public static string ReadText(XmlNode xmlNode, string strNodePath, string strDefaultValue) {
+        XmlNode node = xmlNode.SelectSingleNode(strNodePath);
+        if (node == null) {
+            return strDefaultValue;
+        }
+        return node.InnerText;
+    }
+
+    public sealed class SearchTarget {
+        private string _Name;
+        private string _Label;
+        private bool _Enabled;
+        private ValueCollection _Values;
+
+        public SearchTarget() {
+            this.SetValues(new ValueCollection());
+        }
+
+        public SearchTarget(string strName) : this() {
+            this.SetName(strName);
+        }
+
+        /// <summary>
+        /// A null node leaves an empty target with no name and Enabled false.
+        /// </summary>
+        public SearchTarget(XmlNode xmlNode) : this() {
+            if (xmlNode == null) {
+                return;
+            }
+
+            this.SetName(SearchConfig.ReadText(xmlNode, "PropertyName", string.Empty));
+            this.SetEnabled(SearchConfig.ReadText(xmlNode, "Enabled", "false") == "true");
+            this.SetValues(new ValueCollection(xmlNode.SelectSingleNode("ConnectionDetailsList")));
+        }
+
+        public string GetName() {
+            return this._Name;
+        }
+
+        public void SetName(string value) {
+            this._Name = value;
+        }
+
+        public string GetLabel() {
+            return this._Label;
+        }
+
+        public void SetLabel(string value) {
+            this._Label = value;
+        }
+
+        public bool IsEnabled() {
+            return this._Enabled;
+        }
+
+        public void SetEnabled(bool value) {
+            this._Enabled = value;
+        }
+
+        public ValueCollection GetValues() {
+            return this._Values;
+        }
+
+        public void SetValues(ValueCollection value) {
+            this._Values = value;
+        }
+
+        /// <summary>
+        /// Writes the same element names that the XmlNode constructor reads back.
+        /// </summary>
+        public XmlNode BuildXml(XmlDocument doc) {
+            XmlNode node = doc.CreateElement("SearchForString");
+
+            XmlNode node1 = node.AppendChild(doc.CreateElement("PropertyName"));
+            node1.InnerText = this.GetName();
+
+            XmlNode node2 = node.AppendChild(doc.CreateElement("Enabled"));
+            node2.InnerText = this.IsEnabled() ? "true" : "false";
+            XmlNode node3 = node.AppendChild(doc.CreateElement("ConnectionDetailsList"));
+
+            foreach (ValueItem item in this.GetValues().Values) {
+                node3.AppendChild(item.BuildXml(doc));
+            }
+
+            return node;
+        }
+    }
+
+    public sealed partial class TableRule {
+        private string _Name;
+        private bool _Enabled;
+        private ColumnCollection _Columns;
+
+        public TableRule() {
+            this.SetColumns(new ColumnCollection());
+        }
+
+        public TableRule(string strName) : this() {
+            this.SetName(strName);
+        }
+
+        public TableRule(XmlNode xmlNode) : this() {
+            this.SetName(SearchConfig.ReadText(xmlNode, "PropertyName", string.Empty));
+            this.SetEnabled(SearchConfig.ReadText(xmlNode, "Enabled", "false") == "true");
+            XmlNode subNode = xmlNode.SelectSingleNode("Arguments");
+            this.SetColumns(new ColumnCollection(subNode));
+        }
+    }
+
+    public sealed class TargetCollection : Dictionary<string, SearchTarget> {
+        public TargetCollection() {
+        }
+
+        /// <summary>
+        /// Dictionary.Add throws ArgumentException if two targets share a name.
+        /// </summary>
+        public TargetCollection(XmlNode xmlNode) : this() {
+            if (xmlNode == null) {
+                return;
+            }
+
+            XmlNodeList nodes = xmlNode.SelectNodes("SearchForString");
+            foreach (XmlNode subNode in nodes) {
+                var target = new SearchTarget(subNode);
+                this.Add(target.GetName(), target);
+            }
+        }
+    }
+
+    public sealed class TableCollection : Dictionary<string, TableRule> {
+        public TableCollection() {
+        }
+
+        public TableCollection(XmlNode xmlNode) : this() {
+            if (xmlNode == null) {
+                return;
+            }
+
+            // Dictionary.Add throws ArgumentException if two criteria share a name; a missing name
+            // is stored under the empty key.
+            XmlNodeList nodes = xmlNode.SelectNodes("Criteria");
+            foreach (XmlNode subNode in nodes) {
+                var rule = new TableRule(subNode);
+                this.Add(rule.GetName(), rule);
+            }
+        }
+    }
+
+    public sealed class ValueCollection : Dictionary<string, ValueItem> {
+        public ValueCollection() {
+        }
+
+        public ValueCollection(XmlNode xmlNode) : this() {
+            if (xmlNode == null) {
+                return;
+            }
+
+            // Duplicate item names throw ArgumentException from Dictionary.Add.
+            XmlNodeList nodes = xmlNode.SelectNodes("ConnectionDetails");
+            foreach (XmlNode subNode in nodes) {
+                var item = new ValueItem(subNode);
+                this.Add(item.GetName(), item);
+            }
+        }
+    }
+
+    public sealed partial class ValueItem {
+        private string _Name;
+        private bool _Enabled;
+
+        public ValueItem() {
+        }
+
+        public ValueItem(string strName) : this() {
+            this.SetName(strName);
+        }
+
+        public ValueItem(XmlNode xmlNode) {
+            if (xmlNode == null) {
+                return;
+            }
+            this.SetName(SearchConfig.ReadText(xmlNode, "PropertyName", string.Empty));
+            this.SetEnabled(SearchConfig.ReadText(xmlNode, "Enabled", "false") == "true");
+        }
+    }
+
+    public sealed partial class ColumnRule {
+        private string _Name;
+        private bool _Enabled;
+        private TargetCollection _Targets;
+
+        public ColumnRule() {
+            this.SetTargets(new TargetCollection());
+        }
+
+        public ColumnRule(string strName) : this() {
+            this.SetName(strName);
+        }
+
+        public ColumnRule(XmlNode xmlNode) : this() {
+            this.SetName(SearchConfig.ReadText(xmlNode, "PropertyName", string.Empty));
+            this.SetEnabled(SearchConfig.ReadText(xmlNode, "Enabled", "false") == "true");
+            this.SetTargets(new TargetCollection(xmlNode.SelectSingleNode("Arguments")));
+        }
+    }
+
+    public sealed class ColumnCollection : Dictionary<string, ColumnRule> {
+        public ColumnCollection() {
+        }
+
+        public ColumnCollection(XmlNode xmlNode) : this() {
+            if (xmlNode == null) {
+                return;
+            }
+
+            // Duplicate column names throw ArgumentException from Dictionary.Add.
+            XmlNodeList nodes = xmlNode.SelectNodes("PropertyMinMax");
+            foreach (XmlNode subNode in nodes) {
+                var rule = new ColumnRule(subNode);
+                this.Add(rule.GetName(), rule);
+            }
+        }
+    }
+
+    public enum ReplaceMode { Find, Replace }
+}
