@@ -3,9 +3,9 @@ public sealed partial class ColumnIndex : ConnectionInfo
     
     private Subcategory _schemaInfo;
     
-    public cm fieldMap;
+    public cm fieldMap = new cm();
 
-    public NamedItemMap rowIndex;
+    public NamedItemMap rowIndex = new NamedItemMap();
 
     private bv _sortedTables;
     
@@ -140,6 +140,19 @@ public sealed partial class ColumnIndex : ConnectionInfo
 
         public PredicateCache()
         {
+        }
+
+        /// <summary>
+        /// jb counts the keys that jc then takes the first of, so both are the same test.
+        /// </summary>
+        public bool jb(bv key)
+        {
+            return key.IsUnique();
+        }
+
+        public bool jc(bv key)
+        {
+            return this.jb(key);
         }
     }
 }

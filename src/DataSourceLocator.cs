@@ -110,6 +110,34 @@ internal sealed partial class DataSourceLocator
 			return this.GetServerInfo();
 		}
 
+		public void SetServerName(string value)
+		{
+			this.serverName = value;
+		}
+
+		public string GetInstanceName()
+		{
+			return this.instanceName;
+		}
+
+		public void SetInstanceName(string value)
+		{
+			this.instanceName = value;
+		}
+
+		public void SetVersion(string value)
+		{
+			this.version = value;
+		}
+
+		/// <summary>
+		/// "server\instance", or the server alone when the instance is empty.
+		/// </summary>
+		public string GetServerInfo()
+		{
+			return string.IsNullOrEmpty(this.instanceName) ? this.serverName : this.serverName + "\\" + this.instanceName;
+		}
+
 		private string serverName;
 
 		private string instanceName;

@@ -323,6 +323,26 @@ internal sealed partial class DatabaseSettingsPanel : UserControl
 			return this.GetTitle();
 		}
 
+		public DatabaseKind GetValue()
+		{
+			return this.value;
+		}
+
+		public void SetValue(DatabaseKind value)
+		{
+			this.value = value;
+		}
+
+		public string GetTitle()
+		{
+			return this.title;
+		}
+
+		public void SetTitle(string value)
+		{
+			this.title = value;
+		}
+
 		private DatabaseKind value;
 
 		private string title;

@@ -52,7 +52,7 @@ public sealed class ProgressForm : Form
 
         resultsForm = new ResultsForm();
         resultsForm.GetResultsPanel().SetMode(options.Mode);
-        var summary = PageExporter.Run(source, catalog, selections, options.FindText, options.MatchMode, options.MatchCase, options.ReplaceText, options.ReplaceMode, options.Database, options.Mode, resultsForm.GetResultsPanel().GetListView(), worker, options.BatchSize);
+        var summary = PageExporter.Run(source, catalog, selections, options.FindText, options.MatchMode, options.MatchCase, options.ReplaceText, options.WholeWord, options.MatchAll, options.Mode, resultsForm.GetResultsPanel().GetListView(), worker, options.BatchSize);
         // The cancel request only takes effect after Run returns. Setting e.Cancel is what makes
         // RunWorkerCompleted report Cancelled.
         if (worker.CancellationPending)

@@ -130,9 +130,9 @@ public sealed partial class SearchConfig {
         // Malformed XML throws here, before any setting has been changed.
         doc.Load(filePath);
 
-        // Only the text "true", in any letter case, selects Replace; a missing element or any
+        // Only the text "Replace", in any letter case, selects Replace; a missing element or any
         // other text selects Find.
-        if (ReadText(doc.DocumentElement, "ReplaceAll", String.Empty).ToLower() == "true") {
+        if (ReadText(doc.DocumentElement, "ReplaceAll", String.Empty).ToLower() == "replace") {
             this.SetReplaceMode(ReplaceMode.Replace);
         } else {
             this.SetReplaceMode(ReplaceMode.Find);
@@ -160,24 +160,24 @@ public sealed partial class SearchConfig {
                 break;
         }
 
-        // This element is read directly under the root; a missing or unknown value falls back to
-        // Access.
-        switch (ReadText(doc.DocumentElement, "ReplaceType", String.Empty).ToLower()) {
+        // This element is read under ConnectionDetails, where Save writes it; a missing or unknown
+        // value falls back to Access.
+        switch (ReadText(doc.DocumentElement, "ConnectionDetails/ReplaceType", String.Empty).ToLower()) {
             case "sql":
-                this.GetDatabase().SetDatabaseKind(DatabaseKind.Sql);
+                this.GetDatabase().SetAccessType(DatabaseKind.Sql);
                 break;
             case "mysql":
-                this.GetDatabase().SetDatabaseKind(DatabaseKind.MySql);
+                this.GetDatabase().SetAccessType(DatabaseKind.MySql);
                 break;
             default:
-                this.GetDatabase().SetDatabaseKind(DatabaseKind.Access);
+                this.GetDatabase().SetAccessType(DatabaseKind.Access);
                 break;
         }
 
         // The indexer overwrites an earlier value with the same key instead of throwing on
         // duplicates.
-        foreach (XmlNode subNode in doc.DocumentElement.SelectNodes("ConnectionDetails")) {
-            this.GetDatabase().ConnectionValues[subNode.Name] = subNode.InnerText;
+        foreach (XmlNode subNode in doc.DocumentElement.SelectNodes("ConnectionDetails/ConnectionValues/*")) {
+            this.GetDatabase().Parameters[subNode.Name] = subNode.InnerText;
         }
 
         // Missing elements give empty strings, never null.
@@ -230,10 +230,10 @@ public sealed partial class SearchConfig {
         XmlNode node100 = rootNode.AppendChild(doc.CreateElement("ConnectionDetails"));
 
         XmlNode node101 = node100.AppendChild(doc.CreateElement("ReplaceType"));
-        node101.InnerText = this.GetDatabase().GetDatabaseKind().ToString();
+        node101.InnerText = this.GetDatabase().GetAccessType().ToString();
 
         XmlNode connectionDetailsNode = node100.AppendChild(doc.CreateElement("ConnectionValues"));
-        foreach (KeyValuePair<string, string> pair in this.GetDatabase().ConnectionValues) {
+        foreach (KeyValuePair<string, string> pair in this.GetDatabase().Parameters) {
             // Each key becomes an element name, so a key that is not a valid XML name makes
             // CreateElement throw.
             connectionDetailsNode.AppendChild(doc.CreateElement(pair.Key)).InnerText = pair.Value;
@@ -269,6 +269,16 @@ public sealed partial class SearchConfig {
             return strDefaultValue;
         }
         return node.InnerText;
+    }
+
+    /// <summary>
+    /// Writes an element with the PropertyName and Enabled children that the rules read back.
+    /// </summary>
+    private static XmlNode BuildXml(XmlDocument doc, string strElement, string strName, bool enabled) {
+        XmlNode node = doc.CreateElement(strElement);
+        node.AppendChild(doc.CreateElement("PropertyName")).InnerText = strName;
+        node.AppendChild(doc.CreateElement("Enabled")).InnerText = enabled ? "true" : "false";
+        return node;
     }
 
     public sealed class SearchTarget {
@@ -370,6 +380,39 @@ public sealed partial class SearchConfig {
             XmlNode subNode = xmlNode.SelectSingleNode("Arguments");
             this.SetColumns(new ColumnCollection(subNode));
         }
+
+        public string GetName() {
+            return this._Name;
+        }
+
+        public void SetName(string value) {
+            this._Name = value;
+        }
+
+        public bool IsEnabled() {
+            return this._Enabled;
+        }
+
+        public void SetEnabled(bool value) {
+            this._Enabled = value;
+        }
+
+        public ColumnCollection GetColumns() {
+            return this._Columns;
+        }
+
+        public void SetColumns(ColumnCollection value) {
+            this._Columns = value;
+        }
+
+        public XmlNode BuildXml(XmlDocument doc) {
+            XmlNode node = SearchConfig.BuildXml(doc, "Criteria", this.GetName(), this.IsEnabled());
+            XmlNode node1 = node.AppendChild(doc.CreateElement("Arguments"));
+            foreach (ColumnRule rule in this.GetColumns().Values) {
+                node1.AppendChild(rule.BuildXml(doc));
+            }
+            return node;
+        }
     }
 
     public sealed class TargetCollection : Dictionary<string, SearchTarget> {
@@ -447,6 +490,26 @@ public sealed partial class SearchConfig {
             this.SetName(SearchConfig.ReadText(xmlNode, "PropertyName", string.Empty));
             this.SetEnabled(SearchConfig.ReadText(xmlNode, "Enabled", "false") == "true");
         }
+
+        public string GetName() {
+            return this._Name;
+        }
+
+        public void SetName(string value) {
+            this._Name = value;
+        }
+
+        public bool IsEnabled() {
+            return this._Enabled;
+        }
+
+        public void SetEnabled(bool value) {
+            this._Enabled = value;
+        }
+
+        public XmlNode BuildXml(XmlDocument doc) {
+            return SearchConfig.BuildXml(doc, "ConnectionDetails", this.GetName(), this.IsEnabled());
+        }
     }
 
     public sealed partial class ColumnRule {
@@ -466,6 +529,39 @@ public sealed partial class SearchConfig {
             this.SetName(SearchConfig.ReadText(xmlNode, "PropertyName", string.Empty));
             this.SetEnabled(SearchConfig.ReadText(xmlNode, "Enabled", "false") == "true");
             this.SetTargets(new TargetCollection(xmlNode.SelectSingleNode("Arguments")));
+        }
+
+        public string GetName() {
+            return this._Name;
+        }
+
+        public void SetName(string value) {
+            this._Name = value;
+        }
+
+        public bool IsEnabled() {
+            return this._Enabled;
+        }
+
+        public void SetEnabled(bool value) {
+            this._Enabled = value;
+        }
+
+        public TargetCollection GetTargets() {
+            return this._Targets;
+        }
+
+        public void SetTargets(TargetCollection value) {
+            this._Targets = value;
+        }
+
+        public XmlNode BuildXml(XmlDocument doc) {
+            XmlNode node = SearchConfig.BuildXml(doc, "PropertyMinMax", this.GetName(), this.IsEnabled());
+            XmlNode node1 = node.AppendChild(doc.CreateElement("Arguments"));
+            foreach (SearchTarget target in this.GetTargets().Values) {
+                node1.AppendChild(target.BuildXml(doc));
+            }
+            return node;
         }
     }
 

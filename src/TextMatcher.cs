@@ -29,8 +29,9 @@ public sealed class TextMatcher {
                     strNewFind = strNewFind.Replace("**", "*");
                 }
 
+                // "?" becomes ".", so a lone star matches any non-empty value.
                 if (strNewFind == "*" && !string.IsNullOrEmpty(strText)) {
-                    strNewFind = ".";
+                    strNewFind = "?";
                 }
 
                 // Escape first, then turn escaped wildcards into regex: "Jo?n*" becomes "Jo.n.*".
@@ -49,7 +50,10 @@ public sealed class TextMatcher {
 
                 break;
             case MatchMode.Normal:
-                strNewFind = Regex.Escape(strFind);
+            case MatchMode.StartsWith:
+            case MatchMode.EndsWith:
+            case MatchMode.Contains:
+                strNewFind = (SearchType == MatchMode.StartsWith ? "^" : "") + Regex.Escape(strFind) + (SearchType == MatchMode.EndsWith ? "$" : "");
                 strNewReplace = strReplace;
                 if (!MatchCase) {
                     options = options | RegexOptions.IgnoreCase;

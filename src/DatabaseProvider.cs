@@ -1,0 +1,259 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Common;
+using System.Linq;
+
+/// <summary>
+/// Reads a database's structure and rows, and writes changed values back, over ADO.NET. Each kind
+/// adds its connection, its name quoting and its structure queries.
+/// </summary>
+public abstract class DatabaseProvider
+{
+    private CachedStringMap options = new CachedStringMap();
+
+    private static readonly Dictionary<string, cw> Types = new Dictionary<string, cw>(StringComparer.OrdinalIgnoreCase)
+    {
+        { "tinyint", cw.dbSignedInt1 }, { "smallint", cw.dbSignedInt2 }, { "year", cw.dbSignedInt2 },
+        { "mediumint", cw.dbSignedInt3 }, { "int", cw.dbSignedInt4 }, { "integer", cw.dbSignedInt4 },
+        { "bigint", cw.dbSignedInt8 }, { "decimal", cw.dbDecimal }, { "numeric", cw.dbDecimal },
+        { "real", cw.dbReal4 }, { "float", cw.dbReal8 }, { "double", cw.dbReal8 }, { "bit", cw.dbBit },
+        { "boolean", cw.dbBoolean }, { "money", cw.dbCurrency8B4D }, { "smallmoney", cw.dbCurrency4B4D },
+        { "date", cw.dbDateYYYYMMDD }, { "datetime", cw.dbDateTime17530101_99991231 },
+        { "smalldatetime", cw.dbDateTime19000101_20790606 }, { "datetime2", cw.dbDateTime },
+        { "datetimeoffset", cw.dbDateTime }, { "time", cw.dbTime }, { "timestamp", cw.dbTimeStamp },
+        { "char", cw.dbChar }, { "nchar", cw.dbNChar }, { "varchar", cw.dbVarChar }, { "nvarchar", cw.dbNVarChar },
+        { "uniqueidentifier", cw.dbGUID16 }, { "binary", cw.dbBinary1 }, { "varbinary", cw.dbBinary1 },
+        { "text", cw.dbText }, { "ntext", cw.dbText }, { "tinytext", cw.dbText }, { "mediumtext", cw.dbText },
+        { "longtext", cw.dbText }, { "image", cw.dbLongBinary }, { "blob", cw.dbLongBinary },
+        { "tinyblob", cw.dbLongBinary }, { "mediumblob", cw.dbLongBinary }, { "longblob", cw.dbLongBinary },
+    };
+
+    public void SetOptions(CachedStringMap values)
+    {
+        this.options = values;
+    }
+
+    protected string GetOption(string key)
+    {
+        string value;
+        return this.options.TryGetValue(key, out value) ? value : string.Empty;
+    }
+
+    protected abstract DbConnection CreateConnection();
+
+    protected abstract string Quote(string name);
+
+    /// <summary>
+    /// The table's name as a query gives it, qualified as far as the kind needs.
+    /// </summary>
+    protected abstract string GetTableName(ColumnIndex table);
+
+    /// <summary>
+    /// Fills the catalog with the tables, their columns and their unique keys.
+    /// </summary>
+    protected abstract void ReadStructure(DbConnection connection, ItemDictionary catalog);
+
+    protected virtual string GetParameterName(int index)
+    {
+        return "@p" + index;
+    }
+
+    /// <summary>
+    /// Whether the data provider that this kind needs can be loaded on this machine. No connection
+    /// is opened.
+    /// </summary>
+    public virtual bool CanConnect(bool showMessage)
+    {
+        return true;
+    }
+
+    public bool TryOpen(ref string error)
+    {
+        try
+        {
+            using (DbConnection connection = this.Open())
+            {
+                return true;
+            }
+        }
+        catch (Exception ex)
+        {
+            error = ex.Message;
+            return false;
+        }
+    }
+
+    public DbConnection Open()
+    {
+        DbConnection connection = this.CreateConnection();
+        connection.Open();
+        return connection;
+    }
+
+    public ItemDictionary ReadCatalog()
+    {
+        var catalog = new ItemDictionary();
+        using (DbConnection connection = this.Open())
+        {
+            this.ReadStructure(connection, catalog);
+        }
+        return catalog;
+    }
+
+    /// <summary>
+    /// Reads the given columns of every row of the table, in that order.
+    /// </summary>
+    public List<object[]> ReadRows(DbConnection connection, DbTransaction transaction, ColumnIndex table, IList<string> columns)
+    {
+        var rows = new List<object[]>();
+        using (DbCommand command = this.CreateCommand(connection, transaction, "SELECT " + string.Join(", ", columns.Select(this.Quote)) + " FROM " + this.GetTableName(table)))
+        using (DbDataReader reader = command.ExecuteReader())
+        {
+            while (reader.Read())
+            {
+                var row = new object[columns.Count];
+                reader.GetValues(row);
+                rows.Add(row);
+            }
+        }
+        return rows;
+    }
+
+    /// <summary>
+    /// Writes one column's new value to the rows that hold the given key values.
+    /// </summary>
+    public void WriteValue(DbTransaction transaction, ColumnIndex table, string column, string value, IDictionary<string, object> key)
+    {
+        var values = new List<object> { value };
+        var conditions = new List<string>();
+        foreach (KeyValuePair<string, object> part in key)
+        {
+            if (part.Value is DBNull)
+            {
+                conditions.Add(this.Quote(part.Key) + " IS NULL");
+                continue;
+            }
+            values.Add(part.Value);
+            conditions.Add(this.Quote(part.Key) + " = " + this.GetParameterName(values.Count - 1));
+        }
+        string sql = "UPDATE " + this.GetTableName(table) + " SET " + this.Quote(column) + " = " + this.GetParameterName(0) + " WHERE " + string.Join(" AND ", conditions);
+        using (DbCommand command = this.CreateCommand(transaction.Connection, transaction, sql, values.ToArray()))
+        {
+            command.ExecuteNonQuery();
+        }
+    }
+
+    protected DbCommand CreateCommand(DbConnection connection, DbTransaction transaction, string sql, params object[] values)
+    {
+        DbCommand command = connection.CreateCommand();
+        command.Transaction = transaction;
+        command.CommandText = sql;
+        for (int i = 0; i < values.Length; i++)
+        {
+            DbParameter parameter = command.CreateParameter();
+            parameter.ParameterName = this.GetParameterName(i);
+            parameter.Value = values[i];
+            command.Parameters.Add(parameter);
+        }
+        return command;
+    }
+
+    /// <summary>
+    /// Adds the columns that the query gives as rows of database, schema, table, column and type name.
+    /// </summary>
+    protected void AddColumns(ItemDictionary catalog, DbConnection connection, string sql, params object[] values)
+    {
+        using (DbCommand command = this.CreateCommand(connection, null, sql, values))
+        using (DbDataReader reader = command.ExecuteReader())
+        {
+            while (reader.Read())
+            {
+                cw type;
+                AddColumn(catalog, reader.GetString(0), reader.GetString(1), reader.GetString(2), reader.GetString(3), Types.TryGetValue(reader.GetString(4), out type) ? type : cw.dbUnknown);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Adds the unique keys that the query gives as rows of database, schema, table, index name,
+    /// whether it is the primary key, and column, in the order of the key's columns.
+    /// </summary>
+    protected void AddKeys(ItemDictionary catalog, DbConnection connection, string sql, params object[] values)
+    {
+        using (DbCommand command = this.CreateCommand(connection, null, sql, values))
+        using (DbDataReader reader = command.ExecuteReader())
+        {
+            while (reader.Read())
+            {
+                AddKeyColumn(catalog, reader.GetString(0), reader.GetString(1), reader.GetString(2), reader.GetString(3), Convert.ToBoolean(reader.GetValue(4)), reader.GetString(5));
+            }
+        }
+    }
+
+    internal static void AddColumn(ItemDictionary catalog, string database, string schema, string table, string column, cw type)
+    {
+        ServerProfile db;
+        if (!catalog.TryGetValue(database, out db))
+        {
+            db = new ServerProfile();
+            db.SetName(database);
+            catalog.Add(database, db);
+        }
+        Subcategory sch;
+        if (!db.GetSchemaMap().TryGetValue(schema, out sch))
+        {
+            sch = new Subcategory();
+            sch.SetName(schema);
+            sch.SetServerProfile(db);
+            db.GetSchemaMap().Add(schema, sch);
+        }
+        ColumnIndex tbl;
+        if (!sch.GetItems().TryGetValue(table, out tbl))
+        {
+            tbl = new ColumnIndex();
+            tbl.SetName(table);
+            tbl.SetPrimaryColumn(sch);
+            sch.GetItems().Add(table, tbl);
+        }
+        var field = new ItemField();
+        field.SetName(column);
+        field.SetTable(tbl);
+        field.SetType(type);
+        tbl.fieldMap.Add(column, field);
+    }
+
+    /// <summary>
+    /// Adds a column to the table's primary key or to one of its unique indexes. A table or column
+    /// that the catalog does not hold is passed over.
+    /// </summary>
+    internal static void AddKeyColumn(ItemDictionary catalog, string database, string schema, string table, string index, bool primary, string column)
+    {
+        ServerProfile db;
+        Subcategory sch;
+        ColumnIndex tbl;
+        ItemField field;
+        if (!catalog.TryGetValue(database, out db) || !db.GetSchemaMap().TryGetValue(schema, out sch)
+            || !sch.GetItems().TryGetValue(table, out tbl) || !tbl.fieldMap.TryGetValue(column, out field))
+        {
+            return;
+        }
+        bv key = primary ? tbl.GetFallbackRecord() : null;
+        if (!primary)
+        {
+            tbl.rowIndex.TryGetValue(index, out key);
+        }
+        if (key == null)
+        {
+            key = new bv();
+            key.oz(true);
+            if (primary)
+                tbl.SetFallbackRecord(key);
+            else
+                tbl.rowIndex.Add(index, key);
+        }
+        var part = new CompositeProfile();
+        part.SetName(column);
+        part.SetSource(field);
+        key.aab().Add(field.GetDisplayName(), part);
+    }
+}
