@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+public class MySqlTests
+{
+    private const string Setup = "CREATE TABLE customers (id INT PRIMARY KEY, code CHAR(4) NOT NULL UNIQUE, name VARCHAR(50), born DATE, notes TEXT);"
+        + " INSERT INTO customers VALUES (1, 'A1', 'Anna Oslo', '1990-01-02', 'lives in Oslo'), (2, 'B2', 'Bo Lind', NULL, NULL), (3, 'C3', 'oslo', NULL, 'Oslo, Oslo');"
+        + " CREATE TABLE notes (body TEXT); INSERT INTO notes VALUES ('Oslo note'), ('other');";
+
+    [Fact]
+    public void TheCatalogHoldsTablesColumnsTypesAndKeys()
+    {
+        using (var db = new TestDatabase(Setup))
+        {
+            ItemDictionary catalog = db.Provider().ReadCatalog();
+            Assert.Equal(new[] { db.Name }, catalog.Keys);
+            Dictionary<string, ColumnIndex> tables = catalog[db.Name].GetSchemaMap()[""].GetItems();
+            Assert.Equal(new[] { "customers", "notes" }, tables.Keys.OrderBy(k => k));
+            ColumnIndex customers = tables["customers"];
+            Assert.Equal(new[] { cw.dbSignedInt4, cw.dbChar, cw.dbVarChar, cw.dbDateYYYYMMDD, cw.dbText },
+                new[] { "id", "code", "name", "born", "notes" }.Select(c => customers.fieldMap[c].yt()).ToArray());
+            Assert.Equal(new[] { "id" }, customers.GetFallbackRecord().aab().Keys);
+            Assert.Equal(new[] { "code" }, customers.rowIndex["code"].aab().Keys);
+            Assert.Null(tables["notes"].FindOrBuildRecord());
+        }
+    }
+
+    [Fact]
+    public void AValueWrittenBackByItsKeyIsInTheTable()
+    {
+        using (var db = new TestDatabase(Setup))
+        {
+            MySqlProvider provider = db.Provider();
+            ColumnIndex customers = provider.ReadCatalog()[db.Name].GetSchemaMap()[""].GetItems()["customers"];
+            using (var connection = provider.Open())
+            using (var transaction = connection.BeginTransaction())
+            {
+                provider.WriteValue(transaction, customers, "name", "Bo Berg", new Dictionary<string, object> { { "id", 2 }, { "born", DBNull.Value } });
+                transaction.Commit();
+            }
+            Assert.Equal("Bo Berg", db.Scalar("SELECT name FROM customers WHERE id = 2"));
+            Assert.Equal(1L, db.Scalar("SELECT COUNT(*) FROM customers WHERE name = 'Bo Berg'"));
+        }
+    }
+
+    [Fact]
+    public void TryOpenWithAWrongPasswordFailsWithAMessage()
+    {
+        using (var db = new TestDatabase(string.Empty))
+        {
+            var provider = new MySqlProvider();
+            provider.SetOptions(db.Parameters("wrong"));
+            string error = string.Empty;
+            Assert.False(provider.TryOpen(ref error));
+            Assert.Contains("denied", error);
+            Assert.True(db.Provider().TryOpen(ref error));
+        }
+    }
+
+    /// <summary>
+    /// Runs a search over every searchable column, picked through the tree as the window does.
+    /// </summary>
+    private static PageExporter.ExportResult Run(TestDatabase db, ExportMode mode, ListView list, string find = "oslo", BackgroundWorker worker = null)
+    {
+        MySqlProvider provider = db.Provider();
+        ItemDictionary catalog = provider.ReadCatalog();
+        var tree = new SelectionTreeControl();
+        tree.PopulateTree(catalog);
+        foreach (TreeNode node in tree.Controls.OfType<TreeView>().Single().Nodes)
+            foreach (TreeNode column in node.Nodes)
+                column.Checked = true;
+        worker = worker ?? new BackgroundWorker { WorkerReportsProgress = true };
+        return PageExporter.Run(provider, catalog, tree.GetCheckedState(), find, TextMatcher.MatchMode.Normal, false, "Bergen", false, false, mode, list, worker, 2);
+    }
+
+    private static string[] Texts(ListView list, int column)
+    {
+        return list.Items.Cast<ListViewItem>().Select(i => i.SubItems[column].Text).OrderBy(t => t, StringComparer.Ordinal).ToArray();
+    }
+
+    [Fact]
+    public void FindListsTheMatchesAndWritesNothing()
+    {
+        using (var db = new TestDatabase(Setup))
+        {
+            var list = new ListView();
+            PageExporter.ExportResult result = Run(db, ExportMode.Find, list);
+            Assert.Equal(5, result.Count);
+            Assert.Equal(new[] { "Anna Oslo", "Oslo note", "Oslo, Oslo", "lives in Oslo", "oslo" }, Texts(list, 4));
+            Assert.Contains("id = 1", Texts(list, 3));
+            Assert.Equal(0L, db.Scalar("SELECT COUNT(*) FROM customers WHERE name LIKE '%Bergen%' OR notes LIKE '%Bergen%'"));
+        }
+    }
+
+    [Fact]
+    public void ReplaceWritesExactlyTheMatchingValues()
+    {
+        using (var db = new TestDatabase(Setup))
+        {
+            var list = new ListView();
+            PageExporter.ExportResult result = Run(db, ExportMode.Replace, list);
+            Assert.Equal(4, result.Count);
+            Assert.Equal(new[] { "Anna Bergen", "Bergen", "Bergen, Bergen", "lives in Bergen" }, Texts(list, 5));
+            Assert.Equal("Anna Bergen|Bo Lind|Bergen", db.Scalar("SELECT GROUP_CONCAT(name ORDER BY id SEPARATOR '|') FROM customers"));
+            Assert.Equal("lives in Bergen|Bergen, Bergen", db.Scalar("SELECT GROUP_CONCAT(notes ORDER BY id SEPARATOR '|') FROM customers"));
+            Assert.Equal("Oslo note", db.Scalar("SELECT body FROM notes WHERE body LIKE 'Oslo%'"));
+        }
+    }
+
+    [Fact]
+    public void ScanWritesNothingAndListsOnlyTheValuesOfATableWithNoKey()
+    {
+        using (var db = new TestDatabase(Setup))
+        {
+            var list = new ListView();
+            PageExporter.ExportResult result = Run(db, ExportMode.Scan, list);
+            Assert.Equal(5, result.Count);
+            Assert.Equal(new[] { "notes" }, Texts(list, 1));
+            Assert.Equal(new[] { "Bergen note" }, Texts(list, 5));
+            Assert.Equal(2L, db.Scalar("SELECT COUNT(*) FROM customers WHERE name LIKE '%oslo%'"));
+        }
+    }
+
+    [Fact]
+    public void ARunStopsAtTheHundredthListedValue()
+    {
+        using (var db = new TestDatabase("CREATE TABLE t (id INT PRIMARY KEY, v VARCHAR(10)); INSERT INTO t SELECT seq, 'oslo' FROM seq_1_to_150;"))
+        {
+            var list = new ListView();
+            PageExporter.ExportResult result = Run(db, ExportMode.Find, list);
+            Assert.True(result.LimitReached);
+            Assert.Equal(100, list.Items.Count);
+            Assert.Equal(100, result.Count);
+        }
+    }
+
+    [Fact]
+    public void ACancelStopsTheRunEarly()
+    {
+        using (var db = new TestDatabase(Setup))
+        {
+            var worker = new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
+            worker.CancelAsync();
+            var list = new ListView();
+            PageExporter.ExportResult result = Run(db, ExportMode.Replace, list, worker: worker);
+            Assert.Equal(0, result.Count);
+            Assert.Equal(2L, db.Scalar("SELECT COUNT(*) FROM customers WHERE name LIKE '%oslo%'"));
+        }
+    }
+}
