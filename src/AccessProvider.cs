@@ -59,7 +59,7 @@ public sealed class AccessProvider : DatabaseProvider
     }
 
     /// <summary>
-    /// OLE DB takes its parameters by position.
+    /// OLE DB marks every parameter with "?" and takes them by position.
     /// </summary>
     protected override string GetParameterName(int index)
     {

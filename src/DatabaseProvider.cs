@@ -53,6 +53,9 @@ public abstract class DatabaseProvider
     /// </summary>
     protected abstract void ReadStructure(DbConnection connection, ItemDictionary catalog);
 
+    /// <summary>
+    /// The marker of the index-th parameter in a query.
+    /// </summary>
     protected virtual string GetParameterName(int index)
     {
         return "@p" + index;
@@ -151,7 +154,8 @@ public abstract class DatabaseProvider
         for (int i = 0; i < values.Length; i++)
         {
             DbParameter parameter = command.CreateParameter();
-            parameter.ParameterName = this.GetParameterName(i);
+            // Named like the markers; OLE DB, whose markers are all "?", takes them by position.
+            parameter.ParameterName = "@p" + i;
             parameter.Value = values[i];
             command.Parameters.Add(parameter);
         }
