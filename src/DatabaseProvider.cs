@@ -109,16 +109,12 @@ public abstract class DatabaseProvider
     public List<object[]> ReadRows(DbConnection connection, DbTransaction transaction, ColumnIndex table, IList<string> columns)
     {
         var rows = new List<object[]>();
-        using (DbCommand command = this.CreateCommand(connection, transaction, "SELECT " + string.Join(", ", columns.Select(this.Quote)) + " FROM " + this.GetTableName(table)))
-        using (DbDataReader reader = command.ExecuteReader())
+        this.ReadEach(connection, transaction, "SELECT " + string.Join(", ", columns.Select(this.Quote)) + " FROM " + this.GetTableName(table), reader =>
         {
-            while (reader.Read())
-            {
-                var row = new object[columns.Count];
-                reader.GetValues(row);
-                rows.Add(row);
-            }
-        }
+            var row = new object[columns.Count];
+            reader.GetValues(row);
+            rows.Add(row);
+        });
         return rows;
     }
 
@@ -146,7 +142,22 @@ public abstract class DatabaseProvider
         }
     }
 
-    protected DbCommand CreateCommand(DbConnection connection, DbTransaction transaction, string sql, params object[] values)
+    /// <summary>
+    /// Runs the query and hands each row of its result to read.
+    /// </summary>
+    protected void ReadEach(DbConnection connection, DbTransaction transaction, string sql, Action<DbDataReader> read, params object[] values)
+    {
+        using (DbCommand command = this.CreateCommand(connection, transaction, sql, values))
+        using (DbDataReader reader = command.ExecuteReader())
+        {
+            while (reader.Read())
+            {
+                read(reader);
+            }
+        }
+    }
+
+    private DbCommand CreateCommand(DbConnection connection, DbTransaction transaction, string sql, params object[] values)
     {
         DbCommand command = connection.CreateCommand();
         command.Transaction = transaction;
@@ -167,15 +178,11 @@ public abstract class DatabaseProvider
     /// </summary>
     protected void AddColumns(ItemDictionary catalog, DbConnection connection, string sql, params object[] values)
     {
-        using (DbCommand command = this.CreateCommand(connection, null, sql, values))
-        using (DbDataReader reader = command.ExecuteReader())
+        this.ReadEach(connection, null, sql, reader =>
         {
-            while (reader.Read())
-            {
-                cw type;
-                AddColumn(catalog, reader.GetString(0), reader.GetString(1), reader.GetString(2), reader.GetString(3), Types.TryGetValue(reader.GetString(4), out type) ? type : cw.dbUnknown);
-            }
-        }
+            cw type;
+            AddColumn(catalog, reader.GetString(0), reader.GetString(1), reader.GetString(2), reader.GetString(3), Types.TryGetValue(reader.GetString(4), out type) ? type : cw.dbUnknown);
+        }, values);
     }
 
     /// <summary>
@@ -184,14 +191,7 @@ public abstract class DatabaseProvider
     /// </summary>
     protected void AddKeys(ItemDictionary catalog, DbConnection connection, string sql, params object[] values)
     {
-        using (DbCommand command = this.CreateCommand(connection, null, sql, values))
-        using (DbDataReader reader = command.ExecuteReader())
-        {
-            while (reader.Read())
-            {
-                AddKeyColumn(catalog, reader.GetString(0), reader.GetString(1), reader.GetString(2), reader.GetString(3), Convert.ToBoolean(reader.GetValue(4)), reader.GetString(5));
-            }
-        }
+        this.ReadEach(connection, null, sql, reader => AddKeyColumn(catalog, reader.GetString(0), reader.GetString(1), reader.GetString(2), reader.GetString(3), Convert.ToBoolean(reader.GetValue(4)), reader.GetString(5)), values);
     }
 
     internal static void AddColumn(ItemDictionary catalog, string database, string schema, string table, string column, cw type)

@@ -36,15 +36,8 @@ public sealed class SqlProvider : DatabaseProvider
     {
         var databases = new List<string>();
         string database = this.GetOption(ConnectionSettings.DatabaseKey);
-        using (DbCommand command = this.CreateCommand(connection, null, "SELECT name FROM sys.databases WHERE name NOT IN ('master', 'model', 'msdb', 'tempdb')"
-            + " AND HAS_DBACCESS(name) = 1 AND (@p0 = '' OR name = @p0)", database))
-        using (DbDataReader reader = command.ExecuteReader())
-        {
-            while (reader.Read())
-            {
-                databases.Add(reader.GetString(0));
-            }
-        }
+        this.ReadEach(connection, null, "SELECT name FROM sys.databases WHERE name NOT IN ('master', 'model', 'msdb', 'tempdb')"
+            + " AND HAS_DBACCESS(name) = 1 AND (@p0 = '' OR name = @p0)", reader => databases.Add(reader.GetString(0)), database);
         foreach (string name in databases)
         {
             string db = this.Quote(name);
