@@ -9,6 +9,12 @@ internal static class HelpLauncher
     /// </summary>
     public static void OpenHelpPage()
     {
-        Process.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Help.html"));
+        string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Help.html");
+        // Mono does not hand a document to the desktop's opener: elsewhere than on Windows, the
+        // freedesktop opener is started with it.
+        if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+            Process.Start(path);
+        else
+            Process.Start("xdg-open", "\"" + path + "\"");
     }
 }

@@ -103,24 +103,28 @@ internal sealed class MainForm : Form
             MessageBox.Show(this, message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
             return;
         }
-        using (var progressForm = new ProgressForm())
+        var progressForm = new ProgressForm();
+        progressForm.options = new PageExporter.ExportOptions
         {
-            progressForm.options = new PageExporter.ExportOptions
-            {
-                Mode = mode,
-                FindText = this.findBox.Text,
-                ReplaceText = this.replaceBox.Text,
-                MatchMode = (TextMatcher.MatchMode)this.matchModeBox.SelectedItem,
-                MatchCase = this.matchCaseBox.Checked,
-                WholeWord = this.wholeWordBox.Checked,
-                MatchAll = this.matchAllBox.Checked,
-                BatchSize = 100,
-            };
-            progressForm.selections = this.tree.GetCheckedState();
-            progressForm.source = this.provider;
-            progressForm.catalog = this.catalog;
-            progressForm.ShowDialog(this);
-        }
+            Mode = mode,
+            FindText = this.findBox.Text,
+            ReplaceText = this.replaceBox.Text,
+            MatchMode = (TextMatcher.MatchMode)this.matchModeBox.SelectedItem,
+            MatchCase = this.matchCaseBox.Checked,
+            WholeWord = this.wholeWordBox.Checked,
+            MatchAll = this.matchAllBox.Checked,
+            BatchSize = 100,
+        };
+        progressForm.selections = this.tree.GetCheckedState();
+        progressForm.source = this.provider;
+        progressForm.catalog = this.catalog;
+        progressForm.ShowDialog(this);
+        // A cancel ends the dialog while the run goes on until Run returns: the form is then
+        // disposed only once its own completion handler has run.
+        if (progressForm.GetWorker().IsBusy)
+            progressForm.GetWorker().RunWorkerCompleted += (sender, e) => progressForm.Dispose();
+        else
+            progressForm.Dispose();
     }
 
     /// <summary>

@@ -52,8 +52,9 @@ public static class PageExporter
         var result = new ExportResult();
         var tables = (from db in selections.Values
                       where db.IsEnabled() && catalog.ContainsKey(db.GetName())
+                      // The tree has no schema nodes, so a schema's own flag is not asked for.
                       from sch in db.GetColumns().Values
-                      where sch.IsEnabled() && catalog[db.GetName()].GetSchemaMap().ContainsKey(sch.GetName())
+                      where catalog[db.GetName()].GetSchemaMap().ContainsKey(sch.GetName())
                       from tbl in sch.GetTargets().Values
                       where tbl.IsEnabled() && catalog[db.GetName()].GetSchemaMap()[sch.GetName()].GetItems().ContainsKey(tbl.GetName())
                       let table = catalog[db.GetName()].GetSchemaMap()[sch.GetName()].GetItems()[tbl.GetName()]

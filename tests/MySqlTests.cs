@@ -64,17 +64,35 @@ public class MySqlTests
     /// <summary>
     /// Runs a search over every searchable column, picked through the tree as the window does.
     /// </summary>
-    private static PageExporter.ExportResult Run(TestDatabase db, ExportMode mode, ListView list, string find = "oslo", BackgroundWorker worker = null)
+    private static PageExporter.ExportResult Run(TestDatabase db, ExportMode mode, ListView list, string find = "oslo", BackgroundWorker worker = null, TestDatabase other = null)
     {
         MySqlProvider provider = db.Provider();
+        // With a second database, the server is read with no database named, as the panel allows.
+        if (other != null)
+        {
+            CachedStringMap parameters = db.Parameters();
+            parameters[ConnectionSettings.DatabaseKey] = string.Empty;
+            provider.SetOptions(parameters);
+        }
         ItemDictionary catalog = provider.ReadCatalog();
         var tree = new SelectionTreeControl();
         tree.PopulateTree(catalog);
-        foreach (TreeNode node in tree.Controls.OfType<TreeView>().Single().Nodes)
-            foreach (TreeNode column in node.Nodes)
-                column.Checked = true;
+        CheckColumns(tree.Controls.OfType<TreeView>().Single().Nodes, db.Name, other?.Name);
         worker = worker ?? new BackgroundWorker { WorkerReportsProgress = true };
         return PageExporter.Run(provider, catalog, tree.GetCheckedState(), find, TextMatcher.MatchMode.Normal, false, "Bergen", false, false, mode, list, worker, 2);
+    }
+
+    /// <summary>
+    /// Checks the column nodes of the named databases, at whatever depth the tree shows them.
+    /// </summary>
+    private static void CheckColumns(TreeNodeCollection nodes, params string[] databases)
+    {
+        foreach (TreeNode node in nodes)
+        {
+            if (node.Nodes.Count == 0 && databases.Contains(NodeKey.Parse(node.Name).GetDatabase()))
+                node.Checked = true;
+            CheckColumns(node.Nodes, databases);
+        }
     }
 
     private static string[] Texts(ListView list, int column)
@@ -83,14 +101,15 @@ public class MySqlTests
     }
 
     [Fact]
-    public void FindListsTheMatchesAndWritesNothing()
+    public void FindListsTheMatchesOfTwoDatabasesAndWritesNothing()
     {
         using (var db = new TestDatabase(Setup))
+        using (var other = new TestDatabase("CREATE TABLE places (id INT PRIMARY KEY, city VARCHAR(20)); INSERT INTO places VALUES (1, 'Oslo'), (2, 'Rome');"))
         {
             var list = new ListView();
-            PageExporter.ExportResult result = Run(db, ExportMode.Find, list);
-            Assert.Equal(5, result.Count);
-            Assert.Equal(new[] { "Anna Oslo", "Oslo note", "Oslo, Oslo", "lives in Oslo", "oslo" }, Texts(list, 4));
+            PageExporter.ExportResult result = Run(db, ExportMode.Find, list, other: other);
+            Assert.Equal(6, result.Count);
+            Assert.Equal(new[] { "Anna Oslo", "Oslo", "Oslo note", "Oslo, Oslo", "lives in Oslo", "oslo" }, Texts(list, 4));
             Assert.Contains("id = 1", Texts(list, 3));
             Assert.Equal(0L, db.Scalar("SELECT COUNT(*) FROM customers WHERE name LIKE '%Bergen%' OR notes LIKE '%Bergen%'"));
         }

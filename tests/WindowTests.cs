@@ -92,4 +92,30 @@ public class WindowTests
             Assert.True(saved.GetTables()[db.Name].GetColumns()[""].GetTargets()["log"].GetValues()["msg"].IsEnabled());
         }
     }
+
+    /// <summary>
+    /// Outside Windows the help page goes to xdg-open: one on PATH that writes down what it got.
+    /// </summary>
+    [Fact]
+    public void TheHelpPageIsHandedToXdgOpen()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        string log = Path.Combine(folder, "opened");
+        File.WriteAllText(Path.Combine(folder, "xdg-open"), "#!/bin/sh\necho \"$1\" > " + log + ".part && mv " + log + ".part " + log + "\n");
+        System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(folder, "xdg-open")).WaitForExit();
+        string path = Environment.GetEnvironmentVariable("PATH");
+        Environment.SetEnvironmentVariable("PATH", folder + ":" + path);
+        try
+        {
+            HelpLauncher.OpenHelpPage();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("PATH", path);
+        }
+        for (int i = 0; i < 100 && !File.Exists(log); i++)
+            System.Threading.Thread.Sleep(100);
+        Assert.Equal(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Help.html"), File.ReadAllText(log).Trim());
+    }
 }
