@@ -43,10 +43,16 @@ internal sealed partial class DataSourceLocator
 		DataSourceLocator.DataSourceList list = new DataSourceLocator.DataSourceList();
 		// The 32-bit view is always read. The 64-bit view is read only on a 64-bit OS, so an
 		// instance can be listed twice.
-		DataSourceLocator.AddRegistryServers(RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32), ref list);
+		using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+		{
+			DataSourceLocator.AddRegistryServers(baseKey, ref list);
+		}
 		if (Environment.Is64BitOperatingSystem)
 		{
-			DataSourceLocator.AddRegistryServers(RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64), ref list);
+			using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+			{
+				DataSourceLocator.AddRegistryServers(baseKey, ref list);
+			}
 		}
 		return list;
 	}
@@ -71,16 +77,15 @@ internal sealed partial class DataSourceLocator
 				list.Add(item);
 			}
 		}
-		// Entries are sorted by server info, then only the first entry for each instance name is
-		// kept. For example, an instance found in both registry views appears once. Two servers
-		// that both have an empty instance name also collapse to one entry.
+		// Entries are sorted by server info, then only the first entry for each server and instance
+		// is kept. For example, an instance found in both registry views appears once.
 		IEnumerable<DataSourceLocator.DataSourceInfo> enumerable = from n in list
 		orderby n.GetServerInfo()
 		select n;
 		list = new DataSourceLocator.DataSourceList();
 		foreach (DataSourceLocator.DataSourceInfo candidate in enumerable.ToList<DataSourceLocator.DataSourceInfo>())
 		{
-			if (list.Where((DataSourceLocator.DataSourceInfo x) => x.GetInstanceName() == candidate.GetInstanceName()).Count<DataSourceLocator.DataSourceInfo>() == 0)
+			if (list.Where((DataSourceLocator.DataSourceInfo x) => x.GetServerInfo() == candidate.GetServerInfo()).Count<DataSourceLocator.DataSourceInfo>() == 0)
 			{
 				list.Add(candidate);
 			}

@@ -118,13 +118,10 @@ internal sealed class MainForm : Form
         progressForm.selections = this.tree.GetCheckedState();
         progressForm.source = this.provider;
         progressForm.catalog = this.catalog;
+        // The dialog stays open until its run has ended, even after a cancel, so its completion
+        // handler has run when ShowDialog returns.
         progressForm.ShowDialog(this);
-        // A cancel ends the dialog while the run goes on until Run returns: the form is then
-        // disposed only once its own completion handler has run.
-        if (progressForm.GetWorker().IsBusy)
-            progressForm.GetWorker().RunWorkerCompleted += (sender, e) => progressForm.Dispose();
-        else
-            progressForm.Dispose();
+        progressForm.Dispose();
     }
 
     /// <summary>

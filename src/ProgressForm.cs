@@ -101,6 +101,14 @@ public sealed class ProgressForm : Form
     {
         Hide();
 
+        // A run that threw has no summary: its error is shown instead.
+        if (e.Error != null)
+        {
+            MessageBox.Show(this, e.Error.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            Close();
+            return;
+        }
+
         bool show = true;
         bool hadAlerts = resultsForm.GetResultsPanel().GetListView().Items.Count > 0;
         WasCancelled = e.Cancelled;
@@ -159,12 +167,16 @@ public sealed class ProgressForm : Form
 
     /// <summary>
     /// The Cancel button and closing the window both end up here. CancelAsync only raises
-    /// CancellationPending; the work itself keeps running until Run returns.
+    /// CancellationPending; the work itself keeps running until Run returns, so the window stays
+    /// open until RunWorkerCompleted closes it.
     /// </summary>
     private void Closing1(object sender, FormClosingEventArgs e)
     {
         if (worker.IsBusy)
+        {
             worker.CancelAsync();
+            e.Cancel = true;
+        }
     }
 
     /// <summary>
@@ -181,6 +193,10 @@ public sealed class ProgressForm : Form
         if (disposing && components != null)
         {
             components.Dispose();
+        }
+        if (disposing && resultsForm != null)
+        {
+            resultsForm.Dispose();
         }
         base.Dispose(disposing);
     }

@@ -170,4 +170,75 @@ public class MySqlTests
             Assert.Equal(2L, db.Scalar("SELECT COUNT(*) FROM customers WHERE name LIKE '%oslo%'"));
         }
     }
+
+    /// <summary>
+    /// Shows the progress window as the main window does, over every column of the database. Each
+    /// message box that it opens is closed and its text noted; an error thrown in a handler is
+    /// noted too, and then closes the window.
+    /// </summary>
+    private static List<string> ShowProgress(TestDatabase db, string find, TextMatcher.MatchMode matchMode, Action<ProgressForm> onFirstProgress, List<Exception> errors, out ProgressForm form)
+    {
+        MySqlProvider provider = db.Provider();
+        ItemDictionary catalog = provider.ReadCatalog();
+        var tree = new SelectionTreeControl();
+        tree.PopulateTree(catalog);
+        CheckColumns(tree.Controls.OfType<TreeView>().Single().Nodes, db.Name);
+        var shown = new ProgressForm { selections = tree.GetCheckedState(), source = provider, catalog = catalog };
+        shown.options = new PageExporter.ExportOptions { Mode = ExportMode.Find, FindText = find, MatchMode = matchMode, BatchSize = 100 };
+        bool reported = false;
+        shown.GetWorker().ProgressChanged += (sender, e) => { if (!reported) onFirstProgress(shown); reported = true; };
+        var messages = new List<string>();
+        var timer = new Timer { Interval = 100 };
+        timer.Tick += (sender, e) =>
+        {
+            // Mono's message box keeps its text in this field.
+            foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+            {
+                messages.Add((string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box));
+                box.Close();
+            }
+            if (errors.Count > 0)
+                shown.Close();
+        };
+        System.Threading.ThreadExceptionEventHandler noteError = (sender, e) => errors.Add(e.Exception);
+        Application.ThreadException += noteError;
+        timer.Start();
+        shown.ShowDialog();
+        timer.Dispose();
+        Application.ThreadException -= noteError;
+        form = shown;
+        return messages;
+    }
+
+    [Fact]
+    public void ARunThatThrowsShowsItsErrorAndClosesTheWindow()
+    {
+        using (var db = new TestDatabase(Setup))
+        {
+            var errors = new List<Exception>();
+            ProgressForm form;
+            List<string> messages = ShowProgress(db, "(", TextMatcher.MatchMode.RegularExpression, f => { }, errors, out form);
+            Assert.Empty(errors);
+            Assert.Equal(new[] { Assert.ThrowsAny<ArgumentException>(() => new System.Text.RegularExpressions.Regex("(")).Message }, messages);
+            form.Dispose();
+        }
+    }
+
+    [Fact]
+    public void ClosingTheWindowMidRunKeepsItOpenUntilTheRunHasEnded()
+    {
+        // This pattern takes a while on the one value, so the window is closed while the run is busy.
+        using (var db = new TestDatabase("CREATE TABLE t (id INT PRIMARY KEY, v VARCHAR(30)); INSERT INTO t VALUES (1, 'abcdefghijklmnopqrst');"))
+        {
+            var errors = new List<Exception>();
+            ProgressForm form;
+            List<string> messages = ShowProgress(db, "(.*)*needle", TextMatcher.MatchMode.RegularExpression, f => f.Close(), errors, out form);
+            Assert.Empty(errors);
+            Assert.False(form.GetWorker().IsBusy);
+            Assert.True(form.WasCancelled);
+            // The run's own answer to a cancel with nothing found.
+            Assert.Single(messages);
+            form.Dispose();
+        }
+    }
 }
