@@ -88,24 +88,24 @@ public sealed class AccessProvider : DatabaseProvider
     /// <summary>
     /// Maps an OLE DB type code to the column type; a long text (memo) carries the ISLONG flag.
     /// </summary>
-    private static cw GetColumnType(int oleDbType, long flags)
+    private static ColumnType GetColumnType(int oleDbType, long flags)
     {
         switch ((OleDbType)oleDbType)
         {
-            case OleDbType.UnsignedTinyInt: return cw.dbUnsignedInt1;
-            case OleDbType.SmallInt: return cw.dbSignedInt2;
-            case OleDbType.Integer: return cw.dbSignedInt4;
-            case OleDbType.BigInt: return cw.dbSignedInt8;
-            case OleDbType.Single: return cw.dbReal4;
-            case OleDbType.Double: return cw.dbReal8;
-            case OleDbType.Currency: return cw.dbCurrency8B4D;
-            case OleDbType.Numeric: return cw.dbDecimal;
-            case OleDbType.Date: return cw.dbDateDouble18991230;
-            case OleDbType.Boolean: return cw.dbBoolean;
-            case OleDbType.Guid: return cw.dbGUID16;
-            case OleDbType.Binary: return (flags & 0x80) != 0 ? cw.dbLongBinary : cw.dbBinary1;
-            case OleDbType.WChar: return (flags & 0x80) != 0 ? cw.dbText : cw.dbNVarChar;
+            case OleDbType.UnsignedTinyInt: return ColumnType.dbUnsignedInt1;
+            case OleDbType.SmallInt: return ColumnType.dbSignedInt2;
+            case OleDbType.Integer: return ColumnType.dbSignedInt4;
+            case OleDbType.BigInt: return ColumnType.dbSignedInt8;
+            case OleDbType.Single: return ColumnType.dbReal4;
+            case OleDbType.Double: return ColumnType.dbReal8;
+            case OleDbType.Currency: return ColumnType.dbCurrency8B4D;
+            case OleDbType.Numeric: return ColumnType.dbDecimal;
+            case OleDbType.Date: return ColumnType.dbDateDouble18991230;
+            case OleDbType.Boolean: return ColumnType.dbBoolean;
+            case OleDbType.Guid: return ColumnType.dbGUID16;
+            case OleDbType.Binary: return (flags & 0x80) != 0 ? ColumnType.dbLongBinary : ColumnType.dbBinary1;
+            case OleDbType.WChar: return (flags & 0x80) != 0 ? ColumnType.dbText : ColumnType.dbNVarChar;
         }
-        return cw.dbUnknown;
+        return ColumnType.dbUnknown;
     }
 }

@@ -3,11 +3,11 @@ public sealed partial class ColumnIndex : ConnectionInfo
     
     private Subcategory _schemaInfo;
     
-    public cm fieldMap = new cm();
+    public ColumnMap fieldMap = new ColumnMap();
 
     public NamedItemMap rowIndex = new NamedItemMap();
 
-    private bv _sortedTables;
+    private RowKey _sortedTables;
     
     public ColumnIndex()
     {
@@ -23,25 +23,25 @@ public sealed partial class ColumnIndex : ConnectionInfo
         this._schemaInfo = value;
     }
     
-    public bv GetFallbackRecord()
+    public RowKey GetFallbackRecord()
     {
         return this._sortedTables;
     }
 
-    public void SetFallbackRecord(bv value)
+    public void SetFallbackRecord(RowKey value)
     {
         this._sortedTables = value;
     }
 
     /// <summary>
-    /// Passes this object's name to lb on the settings of the primary column. Throws if no primary
+    /// Passes this object's name to SetTable on the settings of the primary column. Throws if no primary
     /// column has been set.
     /// </summary>
     public override NodeKey GetSettings()
     {
-        NodeKey _tmp = this.GetPrimaryColumn().GetSettings();
-        _tmp.lb(this.GetName());
-        return _tmp;
+        NodeKey key = this.GetPrimaryColumn().GetSettings();
+        key.SetTable(this.GetName());
+        return key;
     }
     
     /// <summary>
@@ -49,92 +49,92 @@ public sealed partial class ColumnIndex : ConnectionInfo
     /// that passes the filter. Failing that, it builds a record from every field whose type is
     /// listed below. The built record is never stored as the fallback, so each call rebuilds it.
     /// </summary>
-    public bv FindOrBuildRecord()
+    public RowKey FindOrBuildRecord()
     {
-        bv _tmp;
+        RowKey key;
         if ((GetFallbackRecord() != null))
         {
             return GetFallbackRecord();
         }
-        _tmp = null;
+        key = null;
         // Both filter delegates are created once and then reused from static fields.
-        if ((System.Linq.Enumerable.Count(System.Linq.Enumerable.Where<bv>(this.rowIndex.Values, PredicateCache.FirstMatchFilter ?? (PredicateCache.FirstMatchFilter = new System.Func<bv, bool>(PredicateCache.Instance.jb)))) > 0))
+        if ((System.Linq.Enumerable.Count(System.Linq.Enumerable.Where<RowKey>(this.rowIndex.Values, PredicateCache.CountFilter ?? (PredicateCache.CountFilter = new System.Func<RowKey, bool>(PredicateCache.Instance.IsUnique)))) > 0))
         {
-            _tmp = System.Linq.Enumerable.First(System.Linq.Enumerable.Where<bv>(this.rowIndex.Values, PredicateCache.AnyMatchFilter ?? (PredicateCache.AnyMatchFilter = new System.Func<bv, bool>(PredicateCache.Instance.jc))));
+            key = System.Linq.Enumerable.First(System.Linq.Enumerable.Where<RowKey>(this.rowIndex.Values, PredicateCache.FirstFilter ?? (PredicateCache.FirstFilter = new System.Func<RowKey, bool>(PredicateCache.Instance.IsUniqueForFirst))));
         }
-        if ((_tmp == null))
+        if (key == null)
         {
-            bv _record = new bv();
-            _record.oz(true);
-            CompositeProfile _tmp_tmp;
-            foreach (ItemField _tmp_res in fieldMap.Values)
+            RowKey built = new RowKey();
+            built.SetUnique(true);
+            CompositeProfile part;
+            foreach (ItemField column in fieldMap.Values)
             {
                 // Only the listed numeric, character, binary, boolean, currency, date/time and
                 // GUID types become columns. Any other type is skipped.
-                switch (_tmp_res.yt())
+                switch (column.GetColumnType())
                 {
-                    case cw.dbSignedInt1:
-                    case cw.dbUnsignedInt1:
-                    case cw.dbSignedInt2:
-                    case cw.dbUnsignedInt2:
-                    case cw.dbSignedInt3:
-                    case cw.dbUnsignedInt3:
-                    case cw.dbSignedInt4:
-                    case cw.dbUnsignedInt4:
-                    case cw.dbSignedInt8:
-                    case cw.dbUnsignedInt8:
-                    case cw.dbVarNumeric:
-                    case cw.dbChar:
-                    case cw.dbNChar:
-                    case cw.dbVarChar2:
-                    case cw.dbVarChar:
-                    case cw.dbNVarChar:
-                    case cw.dbBinary1:
-                    case cw.dbBit:
-                    case cw.dbBoolean:
-                    case cw.dbCurrency4B4D:
-                    case cw.dbCurrency8B4D:
-                    case cw.dbDate1000:
-                    case cw.dbDateTime1000:
-                    case cw.dbDateTime17530101_99991231:
-                    case cw.dbDateTime19000101_20790606:
-                    case cw.dbDateTime:
-                    case cw.dbDateDouble18991230:
-                    case cw.dbDateYYYYMMDD:
-                    case cw.dbFileTime:
-                    case cw.dbTime:
-                    case cw.dbTimeStamp:
-                    case cw.dbDecimal:
-                    case cw.dbReal1:
-                    case cw.dbReal2:
-                    case cw.dbReal3:
-                    case cw.dbReal4:
-                    case cw.dbReal8:
-                    case cw.dbGUID16:
-                        _tmp_tmp = new CompositeProfile();
-                        _tmp_tmp.SetName(_tmp_res.GetName());
-                        _tmp_tmp.SetSource(_tmp_res);
+                    case ColumnType.dbSignedInt1:
+                    case ColumnType.dbUnsignedInt1:
+                    case ColumnType.dbSignedInt2:
+                    case ColumnType.dbUnsignedInt2:
+                    case ColumnType.dbSignedInt3:
+                    case ColumnType.dbUnsignedInt3:
+                    case ColumnType.dbSignedInt4:
+                    case ColumnType.dbUnsignedInt4:
+                    case ColumnType.dbSignedInt8:
+                    case ColumnType.dbUnsignedInt8:
+                    case ColumnType.dbVarNumeric:
+                    case ColumnType.dbChar:
+                    case ColumnType.dbNChar:
+                    case ColumnType.dbVarChar2:
+                    case ColumnType.dbVarChar:
+                    case ColumnType.dbNVarChar:
+                    case ColumnType.dbBinary1:
+                    case ColumnType.dbBit:
+                    case ColumnType.dbBoolean:
+                    case ColumnType.dbCurrency4B4D:
+                    case ColumnType.dbCurrency8B4D:
+                    case ColumnType.dbDate1000:
+                    case ColumnType.dbDateTime1000:
+                    case ColumnType.dbDateTime17530101_99991231:
+                    case ColumnType.dbDateTime19000101_20790606:
+                    case ColumnType.dbDateTime:
+                    case ColumnType.dbDateDouble18991230:
+                    case ColumnType.dbDateYYYYMMDD:
+                    case ColumnType.dbFileTime:
+                    case ColumnType.dbTime:
+                    case ColumnType.dbTimeStamp:
+                    case ColumnType.dbDecimal:
+                    case ColumnType.dbReal1:
+                    case ColumnType.dbReal2:
+                    case ColumnType.dbReal3:
+                    case ColumnType.dbReal4:
+                    case ColumnType.dbReal8:
+                    case ColumnType.dbGUID16:
+                        part = new CompositeProfile();
+                        part.SetName(column.GetName());
+                        part.SetSource(column);
                         // Keyed by the field's display name, while the profile itself carries the
                         // field's name.
-                        _record.aab().Add(_tmp_res.GetDisplayName(), _tmp_tmp);
+                        built.GetColumns().Add(column.GetDisplayName(), part);
                         break;
                 }
             }
             // A record with no qualifying columns is discarded, so the method then returns null.
-            if ((_record.aab().Count > 0))
+            if (built.GetColumns().Count > 0)
             {
-                _tmp = _record;
+                key = built;
             }
         }
-        return _tmp;
+        return key;
     }
 
     [System.Serializable]
     private sealed partial class PredicateCache
     {
-        public static System.Func<bv, bool> FirstMatchFilter;
+        public static System.Func<RowKey, bool> CountFilter;
 
-        public static System.Func<bv, bool> AnyMatchFilter;
+        public static System.Func<RowKey, bool> FirstFilter;
 
         public static readonly PredicateCache Instance = new PredicateCache();
 
@@ -143,16 +143,17 @@ public sealed partial class ColumnIndex : ConnectionInfo
         }
 
         /// <summary>
-        /// jb counts the keys that jc then takes the first of, so both are the same test.
+        /// IsUnique counts the keys that IsUniqueForFirst then takes the first of, so both are the same
+        /// test.
         /// </summary>
-        public bool jb(bv key)
+        public bool IsUnique(RowKey key)
         {
             return key.IsUnique();
         }
 
-        public bool jc(bv key)
+        public bool IsUniqueForFirst(RowKey key)
         {
-            return this.jb(key);
+            return this.IsUnique(key);
         }
     }
 }

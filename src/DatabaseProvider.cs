@@ -11,21 +11,21 @@ public abstract class DatabaseProvider
 {
     private CachedStringMap options = new CachedStringMap();
 
-    private static readonly Dictionary<string, cw> Types = new Dictionary<string, cw>(StringComparer.OrdinalIgnoreCase)
+    private static readonly Dictionary<string, ColumnType> Types = new Dictionary<string, ColumnType>(StringComparer.OrdinalIgnoreCase)
     {
-        { "tinyint", cw.dbSignedInt1 }, { "smallint", cw.dbSignedInt2 }, { "year", cw.dbSignedInt2 },
-        { "mediumint", cw.dbSignedInt3 }, { "int", cw.dbSignedInt4 }, { "integer", cw.dbSignedInt4 },
-        { "bigint", cw.dbSignedInt8 }, { "decimal", cw.dbDecimal }, { "numeric", cw.dbDecimal },
-        { "real", cw.dbReal4 }, { "float", cw.dbReal8 }, { "double", cw.dbReal8 }, { "bit", cw.dbBit },
-        { "boolean", cw.dbBoolean }, { "money", cw.dbCurrency8B4D }, { "smallmoney", cw.dbCurrency4B4D },
-        { "date", cw.dbDateYYYYMMDD }, { "datetime", cw.dbDateTime17530101_99991231 },
-        { "smalldatetime", cw.dbDateTime19000101_20790606 }, { "datetime2", cw.dbDateTime },
-        { "datetimeoffset", cw.dbDateTime }, { "time", cw.dbTime }, { "timestamp", cw.dbTimeStamp },
-        { "char", cw.dbChar }, { "nchar", cw.dbNChar }, { "varchar", cw.dbVarChar }, { "nvarchar", cw.dbNVarChar },
-        { "uniqueidentifier", cw.dbGUID16 }, { "binary", cw.dbBinary1 }, { "varbinary", cw.dbBinary1 },
-        { "text", cw.dbText }, { "ntext", cw.dbText }, { "tinytext", cw.dbText }, { "mediumtext", cw.dbText },
-        { "longtext", cw.dbText }, { "image", cw.dbLongBinary }, { "blob", cw.dbLongBinary },
-        { "tinyblob", cw.dbLongBinary }, { "mediumblob", cw.dbLongBinary }, { "longblob", cw.dbLongBinary },
+        { "tinyint", ColumnType.dbSignedInt1 }, { "smallint", ColumnType.dbSignedInt2 }, { "year", ColumnType.dbSignedInt2 },
+        { "mediumint", ColumnType.dbSignedInt3 }, { "int", ColumnType.dbSignedInt4 }, { "integer", ColumnType.dbSignedInt4 },
+        { "bigint", ColumnType.dbSignedInt8 }, { "decimal", ColumnType.dbDecimal }, { "numeric", ColumnType.dbDecimal },
+        { "real", ColumnType.dbReal4 }, { "float", ColumnType.dbReal8 }, { "double", ColumnType.dbReal8 }, { "bit", ColumnType.dbBit },
+        { "boolean", ColumnType.dbBoolean }, { "money", ColumnType.dbCurrency8B4D }, { "smallmoney", ColumnType.dbCurrency4B4D },
+        { "date", ColumnType.dbDateYYYYMMDD }, { "datetime", ColumnType.dbDateTime17530101_99991231 },
+        { "smalldatetime", ColumnType.dbDateTime19000101_20790606 }, { "datetime2", ColumnType.dbDateTime },
+        { "datetimeoffset", ColumnType.dbDateTime }, { "time", ColumnType.dbTime }, { "timestamp", ColumnType.dbTimeStamp },
+        { "char", ColumnType.dbChar }, { "nchar", ColumnType.dbNChar }, { "varchar", ColumnType.dbVarChar }, { "nvarchar", ColumnType.dbNVarChar },
+        { "uniqueidentifier", ColumnType.dbGUID16 }, { "binary", ColumnType.dbBinary1 }, { "varbinary", ColumnType.dbBinary1 },
+        { "text", ColumnType.dbText }, { "ntext", ColumnType.dbText }, { "tinytext", ColumnType.dbText }, { "mediumtext", ColumnType.dbText },
+        { "longtext", ColumnType.dbText }, { "image", ColumnType.dbLongBinary }, { "blob", ColumnType.dbLongBinary },
+        { "tinyblob", ColumnType.dbLongBinary }, { "mediumblob", ColumnType.dbLongBinary }, { "longblob", ColumnType.dbLongBinary },
     };
 
     public void SetOptions(CachedStringMap values)
@@ -180,8 +180,8 @@ public abstract class DatabaseProvider
     {
         this.ReadEach(connection, null, sql, reader =>
         {
-            cw type;
-            AddColumn(catalog, reader.GetString(0), reader.GetString(1), reader.GetString(2), reader.GetString(3), Types.TryGetValue(reader.GetString(4), out type) ? type : cw.dbUnknown);
+            ColumnType type;
+            AddColumn(catalog, reader.GetString(0), reader.GetString(1), reader.GetString(2), reader.GetString(3), Types.TryGetValue(reader.GetString(4), out type) ? type : ColumnType.dbUnknown);
         }, values);
     }
 
@@ -194,7 +194,7 @@ public abstract class DatabaseProvider
         this.ReadEach(connection, null, sql, reader => AddKeyColumn(catalog, reader.GetString(0), reader.GetString(1), reader.GetString(2), reader.GetString(3), Convert.ToBoolean(reader.GetValue(4)), reader.GetString(5)), values);
     }
 
-    internal static void AddColumn(ItemDictionary catalog, string database, string schema, string table, string column, cw type)
+    internal static void AddColumn(ItemDictionary catalog, string database, string schema, string table, string column, ColumnType type)
     {
         ServerProfile db;
         if (!catalog.TryGetValue(database, out db))
@@ -222,7 +222,7 @@ public abstract class DatabaseProvider
         var field = new ItemField();
         field.SetName(column);
         field.SetTable(tbl);
-        field.SetType(type);
+        field.SetColumnType(type);
         tbl.fieldMap.Add(column, field);
     }
 
@@ -241,15 +241,15 @@ public abstract class DatabaseProvider
         {
             return;
         }
-        bv key = primary ? tbl.GetFallbackRecord() : null;
+        RowKey key = primary ? tbl.GetFallbackRecord() : null;
         if (!primary)
         {
             tbl.rowIndex.TryGetValue(index, out key);
         }
         if (key == null)
         {
-            key = new bv();
-            key.oz(true);
+            key = new RowKey();
+            key.SetUnique(true);
             if (primary)
                 tbl.SetFallbackRecord(key);
             else
@@ -258,6 +258,6 @@ public abstract class DatabaseProvider
         var part = new CompositeProfile();
         part.SetName(column);
         part.SetSource(field);
-        key.aab().Add(field.GetDisplayName(), part);
+        key.GetColumns().Add(field.GetDisplayName(), part);
     }
 }

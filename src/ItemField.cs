@@ -5,19 +5,19 @@ public sealed class ItemField : ConnectionInfo
 {
     private ColumnIndex table;
 
-    private cw type;
+    private ColumnType type;
 
     public void SetTable(ColumnIndex value)
     {
         this.table = value;
     }
 
-    public cw yt()
+    public ColumnType GetColumnType()
     {
         return this.type;
     }
 
-    public void SetType(cw value)
+    public void SetColumnType(ColumnType value)
     {
         this.type = value;
     }
@@ -34,12 +34,12 @@ public sealed class ItemField : ConnectionInfo
     {
         switch (this.type)
         {
-            case cw.dbChar:
-            case cw.dbNChar:
-            case cw.dbVarChar:
-            case cw.dbVarChar2:
-            case cw.dbNVarChar:
-            case cw.dbText:
+            case ColumnType.dbChar:
+            case ColumnType.dbNChar:
+            case ColumnType.dbVarChar:
+            case ColumnType.dbVarChar2:
+            case ColumnType.dbNVarChar:
+            case ColumnType.dbText:
                 return true;
         }
         return false;

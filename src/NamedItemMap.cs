@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-public sealed class NamedItemMap : Dictionary<string, bv>
+public sealed class NamedItemMap : Dictionary<string, RowKey>
 {
 	public NamedItemMap()
 	{

@@ -47,7 +47,7 @@ public sealed class NodeKey
     /// <summary>
     /// Sets the table.
     /// </summary>
-    public void lb(string value)
+    public void SetTable(string value)
     {
         this.table = value;
     }

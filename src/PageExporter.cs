@@ -71,7 +71,7 @@ public static class PageExporter
                 foreach (Pair<ColumnIndex, List<ItemField>> picked in tables)
                 {
                     ColumnIndex table = picked.First();
-                    bv key = table.FindOrBuildRecord();
+                    RowKey key = table.FindOrBuildRecord();
                     progress.Status = table.GetName();
                     // Replace cannot write to a table with no row key.
                     if (mode == ExportMode.Replace && key == null)
@@ -79,7 +79,7 @@ public static class PageExporter
                         progress.Current++;
                         continue;
                     }
-                    List<string> keyNames = key == null ? new List<string>() : key.aab().Values.Select(k => k.GetName()).ToList();
+                    List<string> keyNames = key == null ? new List<string>() : key.GetColumns().Values.Select(k => k.GetName()).ToList();
                     List<string> names = keyNames.Union(picked.Second().Select(f => f.GetName())).ToList();
                     List<object[]> rows = source.ReadRows(connection, transaction, table, names);
                     progress.ItemTotal = rows.Count;

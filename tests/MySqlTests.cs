@@ -21,10 +21,10 @@ public class MySqlTests
             Dictionary<string, ColumnIndex> tables = catalog[db.Name].GetSchemaMap()[""].GetItems();
             Assert.Equal(new[] { "customers", "notes" }, tables.Keys.OrderBy(k => k));
             ColumnIndex customers = tables["customers"];
-            Assert.Equal(new[] { cw.dbSignedInt4, cw.dbChar, cw.dbVarChar, cw.dbDateYYYYMMDD, cw.dbText },
-                new[] { "id", "code", "name", "born", "notes" }.Select(c => customers.fieldMap[c].yt()).ToArray());
-            Assert.Equal(new[] { "id" }, customers.GetFallbackRecord().aab().Keys);
-            Assert.Equal(new[] { "code" }, customers.rowIndex["code"].aab().Keys);
+            Assert.Equal(new[] { ColumnType.dbSignedInt4, ColumnType.dbChar, ColumnType.dbVarChar, ColumnType.dbDateYYYYMMDD, ColumnType.dbText },
+                new[] { "id", "code", "name", "born", "notes" }.Select(c => customers.fieldMap[c].GetColumnType()).ToArray());
+            Assert.Equal(new[] { "id" }, customers.GetFallbackRecord().GetColumns().Keys);
+            Assert.Equal(new[] { "code" }, customers.rowIndex["code"].GetColumns().Keys);
             Assert.Null(tables["notes"].FindOrBuildRecord());
         }
     }

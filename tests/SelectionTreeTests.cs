@@ -12,15 +12,15 @@ public class SelectionTreeTests
     private static ItemDictionary Catalog(bool twoDatabases)
     {
         var catalog = new ItemDictionary();
-        DatabaseProvider.AddColumn(catalog, "shop", "", "customers", "id", cw.dbSignedInt4);
-        DatabaseProvider.AddColumn(catalog, "shop", "", "customers", "name", cw.dbVarChar);
+        DatabaseProvider.AddColumn(catalog, "shop", "", "customers", "id", ColumnType.dbSignedInt4);
+        DatabaseProvider.AddColumn(catalog, "shop", "", "customers", "name", ColumnType.dbVarChar);
         DatabaseProvider.AddKeyColumn(catalog, "shop", "", "customers", "PRIMARY", true, "id");
-        DatabaseProvider.AddColumn(catalog, "shop", "", "notes", "body", cw.dbText);
-        DatabaseProvider.AddColumn(catalog, "shop", "", "log", "picture", cw.dbLongBinary);
+        DatabaseProvider.AddColumn(catalog, "shop", "", "notes", "body", ColumnType.dbText);
+        DatabaseProvider.AddColumn(catalog, "shop", "", "log", "picture", ColumnType.dbLongBinary);
         if (twoDatabases)
         {
-            DatabaseProvider.AddColumn(catalog, "crm", "a", "t,1", "c\\1", cw.dbNVarChar);
-            DatabaseProvider.AddColumn(catalog, "crm", "b", "t2", "c2", cw.dbChar);
+            DatabaseProvider.AddColumn(catalog, "crm", "a", "t,1", "c\\1", ColumnType.dbNVarChar);
+            DatabaseProvider.AddColumn(catalog, "crm", "b", "t2", "c2", ColumnType.dbChar);
         }
         return catalog;
     }
@@ -92,10 +92,10 @@ public class SelectionTreeTests
         Assert.Same(customers.GetFallbackRecord(), customers.FindOrBuildRecord());
 
         customers.SetFallbackRecord(null);
-        Assert.Equal(new[] { "id", "name" }, customers.FindOrBuildRecord().aab().Keys);
+        Assert.Equal(new[] { "id", "name" }, customers.FindOrBuildRecord().GetColumns().Keys);
 
         DatabaseProvider.AddKeyColumn(catalog, "shop", "", "customers", "by_name", false, "name");
-        Assert.Equal(new[] { "name" }, customers.FindOrBuildRecord().aab().Keys);
+        Assert.Equal(new[] { "name" }, customers.FindOrBuildRecord().GetColumns().Keys);
 
         Assert.Null(catalog["shop"].GetSchemaMap()[""].GetItems()["notes"].FindOrBuildRecord());
     }

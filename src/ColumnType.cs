@@ -2,7 +2,7 @@
 /// Column data types. dbText, dbLongBinary and dbUnknown are the types that cannot be compared in a
 /// row key.
 /// </summary>
-public enum cw
+public enum ColumnType
 {
     dbSignedInt1, dbUnsignedInt1, dbSignedInt2, dbUnsignedInt2, dbSignedInt3, dbUnsignedInt3,
     dbSignedInt4, dbUnsignedInt4, dbSignedInt8, dbUnsignedInt8, dbVarNumeric, dbChar, dbNChar,

@@ -1,13 +1,13 @@
 /// <summary>
 /// A row key: the primary key, a unique index, or a key built from all comparable columns.
 /// </summary>
-public sealed class bv
+public sealed class RowKey
 {
     private bool unique;
 
     private readonly OptionDictionary columns = new OptionDictionary();
 
-    public void oz(bool value)
+    public void SetUnique(bool value)
     {
         this.unique = value;
     }
@@ -20,7 +20,7 @@ public sealed class bv
     /// <summary>
     /// The key's columns.
     /// </summary>
-    public OptionDictionary aab()
+    public OptionDictionary GetColumns()
     {
         return this.columns;
     }

@@ -1,8 +1,0 @@
-using System.Collections.Generic;
-
-public sealed class cm : Dictionary<string, ItemField>
-{
-	public cm()
-	{
-	}
-}
