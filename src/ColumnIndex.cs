@@ -7,54 +7,53 @@ public sealed partial class ColumnIndex : ConnectionInfo
 
     public NamedItemMap rowIndex = new NamedItemMap();
 
-    private RowKey _sortedTables;
+    private RowKey _primaryKey;
     
     public ColumnIndex()
     {
     }
     
-    public Subcategory GetPrimaryColumn()
+    public Subcategory GetSchema()
     {
         return this._schemaInfo;
     }
 
-    public void SetPrimaryColumn(Subcategory value)
+    public void SetSchema(Subcategory value)
     {
         this._schemaInfo = value;
     }
     
-    public RowKey GetFallbackRecord()
+    public RowKey GetPrimaryKey()
     {
-        return this._sortedTables;
+        return this._primaryKey;
     }
 
-    public void SetFallbackRecord(RowKey value)
+    public void SetPrimaryKey(RowKey value)
     {
-        this._sortedTables = value;
+        this._primaryKey = value;
     }
 
     /// <summary>
-    /// Passes this object's name to SetTable on the settings of the primary column. Throws if no primary
-    /// column has been set.
+    /// Sets this table's name on the key of its schema. Throws if no schema has been set.
     /// </summary>
-    public override NodeKey GetSettings()
+    public override NodeKey GetNodeKey()
     {
-        NodeKey key = this.GetPrimaryColumn().GetSettings();
+        NodeKey key = this.GetSchema().GetNodeKey();
         key.SetTable(this.GetName());
         return key;
     }
     
     /// <summary>
-    /// Returns the fallback record if one is set. Otherwise it returns the first row-index entry
-    /// that passes the filter. Failing that, it builds a record from every field whose type is
-    /// listed below. The built record is never stored as the fallback, so each call rebuilds it.
+    /// Returns the primary key if one is set. Otherwise it returns the first row-index entry
+    /// that passes the filter. Failing that, it builds a key from every field whose type is
+    /// listed below. The built key is never stored as the primary key, so each call rebuilds it.
     /// </summary>
-    public RowKey FindOrBuildRecord()
+    public RowKey FindOrBuildRowKey()
     {
         RowKey key;
-        if ((GetFallbackRecord() != null))
+        if (GetPrimaryKey() != null)
         {
-            return GetFallbackRecord();
+            return GetPrimaryKey();
         }
         key = null;
         // Both filter delegates are created once and then reused from static fields.
@@ -120,7 +119,7 @@ public sealed partial class ColumnIndex : ConnectionInfo
                         break;
                 }
             }
-            // A record with no qualifying columns is discarded, so the method then returns null.
+            // A key with no qualifying columns is discarded, so the method then returns null.
             if (built.GetColumns().Count > 0)
             {
                 key = built;

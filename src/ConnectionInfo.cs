@@ -23,5 +23,5 @@ public abstract class ConnectionInfo
     /// <summary>
     /// Returns a new key on each call, so a caller may change it.
     /// </summary>
-    public abstract NodeKey GetSettings();
+    public abstract NodeKey GetNodeKey();
 }

@@ -216,7 +216,7 @@ public abstract class DatabaseProvider
         {
             tbl = new ColumnIndex();
             tbl.SetName(table);
-            tbl.SetPrimaryColumn(sch);
+            tbl.SetSchema(sch);
             sch.GetItems().Add(table, tbl);
         }
         var field = new ItemField();
@@ -241,7 +241,7 @@ public abstract class DatabaseProvider
         {
             return;
         }
-        RowKey key = primary ? tbl.GetFallbackRecord() : null;
+        RowKey key = primary ? tbl.GetPrimaryKey() : null;
         if (!primary)
         {
             tbl.rowIndex.TryGetValue(index, out key);
@@ -251,7 +251,7 @@ public abstract class DatabaseProvider
             key = new RowKey();
             key.SetUnique(true);
             if (primary)
-                tbl.SetFallbackRecord(key);
+                tbl.SetPrimaryKey(key);
             else
                 tbl.rowIndex.Add(index, key);
         }

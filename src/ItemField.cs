@@ -45,9 +45,9 @@ public sealed class ItemField : ConnectionInfo
         return false;
     }
 
-    public override NodeKey GetSettings()
+    public override NodeKey GetNodeKey()
     {
-        NodeKey key = this.table.GetSettings();
+        NodeKey key = this.table.GetNodeKey();
         return new NodeKey(key.GetDatabase(), key.GetSchema(), key.GetTable(), this.GetName());
     }
 }

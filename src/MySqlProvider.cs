@@ -24,7 +24,7 @@ public sealed class MySqlProvider : DatabaseProvider
 
     protected override string GetTableName(ColumnIndex table)
     {
-        NodeKey key = table.GetSettings();
+        NodeKey key = table.GetNodeKey();
         return this.Quote(key.GetDatabase()) + "." + this.Quote(key.GetTable());
     }
 

@@ -71,7 +71,7 @@ public static class PageExporter
                 foreach (Pair<ColumnIndex, List<ItemField>> picked in tables)
                 {
                     ColumnIndex table = picked.First();
-                    RowKey key = table.FindOrBuildRecord();
+                    RowKey key = table.FindOrBuildRowKey();
                     progress.Status = table.GetName();
                     // Replace cannot write to a table with no row key.
                     if (mode == ExportMode.Replace && key == null)
@@ -114,7 +114,7 @@ public static class PageExporter
                             }
                             else if (mode == ExportMode.Scan && key != null)
                                 continue;
-                            ListViewItem item = list.Items.Add(table.GetSettings().GetDatabase());
+                            ListViewItem item = list.Items.Add(table.GetNodeKey().GetDatabase());
                             item.SubItems.AddRange(new[] { table.GetName(), field.GetName(), string.Join(", ", keyValues.Select(k => k.Key + " = " + k.Value)), oldText, newText });
                             item.Tag = new Pair<string, string>(oldText, newText);
                             if (list.Items.Count == MaxListed)

@@ -42,7 +42,7 @@ public sealed class SelectionTreeControl : UserControl
     {
         string name = string.Empty;
         if (GetShowFullNames())
-            name = StringDecoder.Decode(49302476) + c.GetPrimaryColumn().GetRawName() + StringDecoder.Decode(49302452) + c.GetRawName() + StringDecoder.Decode(49302434);
+            name = StringDecoder.Decode(49302476) + c.GetSchema().GetRawName() + StringDecoder.Decode(49302452) + c.GetRawName() + StringDecoder.Decode(49302434);
         else
             name = c.GetRawName();
         return name;
@@ -114,10 +114,10 @@ public sealed class SelectionTreeControl : UserControl
         foreach (var db in dbServer.Values.OrderBy(z => z.GetRawName()))
         {
             TreeNode dbNode = null;
-            var qdb = tables.GetTables().Values.Where(y => y.GetName() == db.GetSettings().GetDatabase()).FirstOrDefault();
+            var qdb = tables.GetTables().Values.Where(y => y.GetName() == db.GetNodeKey().GetDatabase()).FirstOrDefault();
             if (GetShowGroups())
             {
-                dbNode = treeView1.Nodes.Add(db.GetSettings().ToString(), db.GetRawName());
+                dbNode = treeView1.Nodes.Add(db.GetNodeKey().ToString(), db.GetRawName());
                 dbNode.Tag = StringDecoder.Decode(49314847);
                 nodes = dbNode.Nodes;
 
@@ -128,7 +128,7 @@ public sealed class SelectionTreeControl : UserControl
             foreach (var sch in from z in db.GetSchemaMap().Values orderby z.GetRawName() select z)
             {
                 var qsch = qdb == null ? null
-                    : qdb.GetColumns().Values.Where(y => y.GetName() == sch.GetSettings().GetSchema()).FirstOrDefault();
+                    : qdb.GetColumns().Values.Where(y => y.GetName() == sch.GetNodeKey().GetSchema()).FirstOrDefault();
 
                 var q = from x in sch.GetItems().Values orderby x.GetRawName() select x;
                 foreach (var tbl in q)
@@ -136,28 +136,28 @@ public sealed class SelectionTreeControl : UserControl
                     // Tables with no searchable field get no node, so they can never be picked.
                     if (tbl.fieldMap.Values.Where(z => z.IsSearchable()).Count() == 0)
                         continue;
-                    var tblNode = nodes.Add(tbl.GetSettings().ToString(), GetItemText(tbl));
+                    var tblNode = nodes.Add(tbl.GetNodeKey().ToString(), GetItemText(tbl));
                     tblNode.Tag = StringDecoder.Decode(49309614);
 
-                    if (tbl.FindOrBuildRecord() == null)
+                    if (tbl.FindOrBuildRowKey() == null)
                         tblNode.ForeColor = Color.Gray;
 
                     SearchConfig.SearchTarget qtbl = null;
                     if (qsch != null)
                     {
-                        qtbl = qsch.GetTargets().Values.Where(y => y.GetName() == tbl.GetSettings().GetTable()).FirstOrDefault();
+                        qtbl = qsch.GetTargets().Values.Where(y => y.GetName() == tbl.GetNodeKey().GetTable()).FirstOrDefault();
                         if (qtbl != null)
                             tblNode.Checked = qtbl.IsEnabled();
                     }
 
                     foreach (var fld in from z in tbl.fieldMap.Values where z.IsSearchable() orderby z.GetRawName() select z)
                     {
-                        var fldNode = tblNode.Nodes.Add(fld.GetSettings().ToString(), fld.GetRawName());
+                        var fldNode = tblNode.Nodes.Add(fld.GetNodeKey().ToString(), fld.GetRawName());
                         fldNode.Tag = StringDecoder.Decode(49315828);
 
                         if (qtbl != null)
                         {
-                            var qfld = qtbl.GetValues().Values.Where(z => z.GetName() == fld.GetSettings().GetColumn()).FirstOrDefault();
+                            var qfld = qtbl.GetValues().Values.Where(z => z.GetName() == fld.GetNodeKey().GetColumn()).FirstOrDefault();
                             if (qfld != null)
                                 fldNode.Checked = qfld.IsEnabled();
                         }

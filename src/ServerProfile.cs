@@ -12,7 +12,7 @@ public sealed class ServerProfile : ConnectionInfo
         return this.schemaMap;
     }
 
-    public override NodeKey GetSettings()
+    public override NodeKey GetNodeKey()
     {
         return new NodeKey(this.GetName(), null, null, null);
     }

@@ -25,7 +25,7 @@ public sealed class SqlProvider : DatabaseProvider
 
     protected override string GetTableName(ColumnIndex table)
     {
-        NodeKey key = table.GetSettings();
+        NodeKey key = table.GetNodeKey();
         return this.Quote(key.GetDatabase()) + "." + this.Quote(key.GetSchema()) + "." + this.Quote(key.GetTable());
     }
 

@@ -19,7 +19,7 @@ public sealed class Subcategory : ConnectionInfo
         return this.items;
     }
 
-    public override NodeKey GetSettings()
+    public override NodeKey GetNodeKey()
     {
         return new NodeKey(this.serverProfile.GetName(), this.GetName(), null, null);
     }

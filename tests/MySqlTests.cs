@@ -23,9 +23,9 @@ public class MySqlTests
             ColumnIndex customers = tables["customers"];
             Assert.Equal(new[] { ColumnType.dbSignedInt4, ColumnType.dbChar, ColumnType.dbVarChar, ColumnType.dbDateYYYYMMDD, ColumnType.dbText },
                 new[] { "id", "code", "name", "born", "notes" }.Select(c => customers.fieldMap[c].GetColumnType()).ToArray());
-            Assert.Equal(new[] { "id" }, customers.GetFallbackRecord().GetColumns().Keys);
+            Assert.Equal(new[] { "id" }, customers.GetPrimaryKey().GetColumns().Keys);
             Assert.Equal(new[] { "code" }, customers.rowIndex["code"].GetColumns().Keys);
-            Assert.Null(tables["notes"].FindOrBuildRecord());
+            Assert.Null(tables["notes"].FindOrBuildRowKey());
         }
     }
 

@@ -89,14 +89,14 @@ public class SelectionTreeTests
     {
         ItemDictionary catalog = Catalog(false);
         ColumnIndex customers = catalog["shop"].GetSchemaMap()[""].GetItems()["customers"];
-        Assert.Same(customers.GetFallbackRecord(), customers.FindOrBuildRecord());
+        Assert.Same(customers.GetPrimaryKey(), customers.FindOrBuildRowKey());
 
-        customers.SetFallbackRecord(null);
-        Assert.Equal(new[] { "id", "name" }, customers.FindOrBuildRecord().GetColumns().Keys);
+        customers.SetPrimaryKey(null);
+        Assert.Equal(new[] { "id", "name" }, customers.FindOrBuildRowKey().GetColumns().Keys);
 
         DatabaseProvider.AddKeyColumn(catalog, "shop", "", "customers", "by_name", false, "name");
-        Assert.Equal(new[] { "name" }, customers.FindOrBuildRecord().GetColumns().Keys);
+        Assert.Equal(new[] { "name" }, customers.FindOrBuildRowKey().GetColumns().Keys);
 
-        Assert.Null(catalog["shop"].GetSchemaMap()[""].GetItems()["notes"].FindOrBuildRecord());
+        Assert.Null(catalog["shop"].GetSchemaMap()[""].GetItems()["notes"].FindOrBuildRowKey());
     }
 }
