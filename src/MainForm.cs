@@ -54,7 +54,7 @@ internal sealed class MainForm : Form
         this.replaceModeBox.SelectedItem = this.config.GetReplaceMode();
         this.matchCaseBox.Checked = this.config.GetMatchCase();
         this.wholeWordBox.Checked = this.config.GetWholeWord();
-        this.matchAllBox.Checked = this.config.GetWrapAround();
+        this.matchAllBox.Checked = this.config.GetMatchAll();
     }
 
     private void AddInput(string label, Control input, int top)
@@ -135,7 +135,7 @@ internal sealed class MainForm : Form
         this.config.SetReplaceMode((SearchConfig.ReplaceMode)this.replaceModeBox.SelectedItem);
         this.config.SetMatchCase(this.matchCaseBox.Checked);
         this.config.SetWholeWord(this.wholeWordBox.Checked);
-        this.config.SetWrapAround(this.matchAllBox.Checked);
+        this.config.SetMatchAll(this.matchAllBox.Checked);
         this.config.SetDatabase(this.databasePanel.ReadSettings());
         if (this.catalog != null)
             this.config.SetTables(this.tree.GetCheckedState());

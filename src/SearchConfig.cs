@@ -15,7 +15,7 @@ public sealed partial class SearchConfig {
     private string _ReplaceString;
     private bool _MatchCase;
     private bool _WholeWord;
-    private bool _WrapAround;
+    private bool _MatchAll;
 
     /// <summary>
     /// Creates a new instance of the options class.
@@ -30,7 +30,7 @@ public sealed partial class SearchConfig {
         this.SetReplaceText(string.Empty);
         this.SetMatchCase(false);
         this.SetWholeWord(false);
-        this.SetWrapAround(false);
+        this.SetMatchAll(false);
         this.SetMatchMode(TextMatcher.MatchMode.Normal);
         this.SetReplaceMode(ReplaceMode.Find);
     }
@@ -99,12 +99,12 @@ public sealed partial class SearchConfig {
         this._WholeWord = value;
     }
 
-    public bool GetWrapAround() {
-        return this._WrapAround;
+    public bool GetMatchAll() {
+        return this._MatchAll;
     }
 
-    public void SetWrapAround(bool value) {
-        this._WrapAround = value;
+    public void SetMatchAll(bool value) {
+        this._MatchAll = value;
     }
 
     /// <summary>
@@ -188,7 +188,7 @@ public sealed partial class SearchConfig {
         // false.
         this.SetMatchCase(ReadText(doc.DocumentElement, "IgnoreCase", "false") == "true");
         this.SetWholeWord(ReadText(doc.DocumentElement, "MatchWholeWord", "false") == "true");
-        this.SetWrapAround(ReadText(doc.DocumentElement, "MatchAll", "false") == "true");
+        this.SetMatchAll(ReadText(doc.DocumentElement, "MatchAll", "false") == "true");
 
         // The table set is replaced, not merged; a missing node yields an empty collection.
         this.SetTables(new TableCollection(doc.DocumentElement.SelectSingleNode("SavedConnections")));
@@ -222,7 +222,7 @@ public sealed partial class SearchConfig {
         node13.InnerText = this.GetMatchCase() ? "true" : "false";
 
         XmlNode node15 = rootNode.AppendChild(doc.CreateElement("MatchAll"));
-        node15.InnerText = this.GetWrapAround() ? "true" : "false";
+        node15.InnerText = this.GetMatchAll() ? "true" : "false";
 
         XmlNode node14 = rootNode.AppendChild(doc.CreateElement("MatchWholeWord"));
         node14.InnerText = this.GetWholeWord() ? "true" : "false";

@@ -20,7 +20,7 @@ public class SearchConfigTests
         config.SetReplaceText("c");
         config.SetMatchCase(true);
         config.SetWholeWord(true);
-        config.SetWrapAround(true);
+        config.SetMatchAll(true);
         config.GetDatabase().SetAccessType(DatabaseKind.MySql);
         config.GetDatabase().SetIPAddress("db.local");
         config.GetDatabase().Parameters["Port"] = "3307";
@@ -43,7 +43,7 @@ public class SearchConfigTests
         Assert.Equal(TextMatcher.MatchMode.RegularExpression, loaded.GetMatchMode());
         Assert.Equal("a+b", loaded.GetFindText());
         Assert.Equal("c", loaded.GetReplaceText());
-        Assert.True(loaded.GetMatchCase() && loaded.GetWholeWord() && loaded.GetWrapAround());
+        Assert.True(loaded.GetMatchCase() && loaded.GetWholeWord() && loaded.GetMatchAll());
         Assert.Equal(DatabaseKind.MySql, loaded.GetDatabase().GetAccessType());
         Assert.Equal(config.GetDatabase().Parameters, loaded.GetDatabase().Parameters);
         SearchConfig.TableRule loadedDb = loaded.GetTables()["shop"];
