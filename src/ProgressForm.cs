@@ -37,7 +37,7 @@ public sealed class ProgressForm : Form
     public void SetItemProgress(int value) { progressBar2.Value = value; }
     public void SetStatus(string value) { statusLabel.Text = value; }
 
-    private void Form4_Load(object sender, EventArgs e)
+    private void ProgressForm_Load(object sender, EventArgs e)
     {
     }
 
@@ -47,9 +47,6 @@ public sealed class ProgressForm : Form
     /// </summary>
     private void worker_DoWork(object sender, DoWorkEventArgs e)
     {
-        var worker = sender as BackgroundWorker;
-        var schemas = (PageExporter.ExportOptions) e.Argument;
-
         resultsForm = new ResultsForm();
         resultsForm.GetResultsPanel().SetMode(options.Mode);
         var summary = PageExporter.Run(source, catalog, selections, options.FindText, options.MatchMode, options.MatchCase, options.ReplaceText, options.WholeWord, options.MatchAll, options.Mode, resultsForm.GetResultsPanel().GetListView(), worker, options.BatchSize);
@@ -65,11 +62,11 @@ public sealed class ProgressForm : Form
 
     private void ShowLimitNotice()
     {
-        // The placeholder in the joined text is filled with 100. Answering Yes opens the help
+        // The placeholder in the joined text is filled with the limit. Answering Yes opens the help
         // page.
         var r = MessageBox.Show(string.Format(StringDecoder.Decode(49312500) + Environment.NewLine + Environment.NewLine
                     + StringDecoder.Decode(49312463) + Environment.NewLine + Environment.NewLine
-                    + StringDecoder.Decode(49312275), 100), AppBootstrap.AppInfo.GetTitle(), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                    + StringDecoder.Decode(49312275), PageExporter.MaxListed), AppBootstrap.AppInfo.GetTitle(), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
         if (r == DialogResult.Yes)
             HelpLauncher.OpenHelpPage();
     }
@@ -83,12 +80,12 @@ public sealed class ProgressForm : Form
         if (progress.Total == 0)
             SetOverallProgress(0);
         else
-            SetOverallProgress((int) ((double) progress.Current / (double) progress.Total * 100));
+            SetOverallProgress((int) ((double) progress.Current / progress.Total * 100));
 
         if (progress.ItemTotal == 0)
             SetItemProgress(0);
         else
-            SetItemProgress((int) ((double) progress.ItemCurrent / (double) progress.ItemTotal * 100));
+            SetItemProgress((int) ((double) progress.ItemCurrent / progress.ItemTotal * 100));
 
         SetStatus(progress.Status);
     }
@@ -114,7 +111,7 @@ public sealed class ProgressForm : Form
         WasCancelled = e.Cancelled;
 
         // The limit notice comes before any count or results message.
-        if (result.LimitReached == true)
+        if (result.LimitReached)
         {
             ShowLimitNotice();
         }
@@ -170,7 +167,7 @@ public sealed class ProgressForm : Form
     /// CancellationPending; the work itself keeps running until Run returns, so the window stays
     /// open until RunWorkerCompleted closes it.
     /// </summary>
-    private void Closing1(object sender, FormClosingEventArgs e)
+    private void ProgressForm_FormClosing(object sender, FormClosingEventArgs e)
     {
         if (worker.IsBusy)
         {
@@ -183,7 +180,7 @@ public sealed class ProgressForm : Form
     /// Starting in Shown rather than Load means the dialog is on screen before the first progress
     /// report arrives.
     /// </summary>
-    private void Shown1(object sender, EventArgs e)
+    private void ProgressForm_Shown(object sender, EventArgs e)
     {
         worker.RunWorkerAsync(options);
     }
@@ -302,9 +299,9 @@ public sealed class ProgressForm : Form
         Name = StringDecoder.Decode(49302575);
         StartPosition = FormStartPosition.CenterParent;
         Text = StringDecoder.Decode(49302556);
-        FormClosing += new FormClosingEventHandler(Closing1);
-        Load += new EventHandler(Form4_Load);
-        Shown += new EventHandler(Shown1);
+        FormClosing += new FormClosingEventHandler(ProgressForm_FormClosing);
+        Load += new EventHandler(ProgressForm_Load);
+        Shown += new EventHandler(ProgressForm_Shown);
         statusStrip1.ResumeLayout(false);
         statusStrip1.PerformLayout();
         ResumeLayout(false);
