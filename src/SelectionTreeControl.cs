@@ -34,7 +34,7 @@ public sealed class SelectionTreeControl : UserControl
     public bool GetIsFlat() { return isFlat; }
     private void SetIsFlat(bool value) { isFlat = value; }
 
-    private void UserControl1_Load(object sender, EventArgs e)
+    private void SelectionTreeControl_Load(object sender, EventArgs e)
     {
     }
 
@@ -85,15 +85,15 @@ public sealed class SelectionTreeControl : UserControl
         c = c.Replace(StringDecoder.Decode(49302425), StringDecoder.Decode(49302417)).Replace(StringDecoder.Decode(49302442), StringDecoder.Decode(49314050));
     }
 
-    public void PopulateTree(ItemDictionary dbServer)
+    public void PopulateTree(ItemDictionary catalog)
     {
-        PopulateTreeWithSelection(dbServer, new SearchConfig());
+        PopulateTreeWithSelection(catalog, new SearchConfig());
     }
 
     /// <summary>
     /// Saved picks are matched by name at each level. A node with no saved entry stays unchecked.
     /// </summary>
-    public void PopulateTreeWithSelection(ItemDictionary dbServer, SearchConfig tables)
+    public void PopulateTreeWithSelection(ItemDictionary catalog, SearchConfig config)
     {
         // Set while nodes are added so that AfterCheck does not push restored checks up to
         // parents. Restored states stay exactly as saved.
@@ -104,17 +104,17 @@ public sealed class SelectionTreeControl : UserControl
 
         // A database level appears only with more than one database. Otherwise every table node
         // goes straight into the root collection.
-        SetShowGroups(dbServer.Values.Select(z => z).Count() > 1);
-        SetShowFullNames((from z in dbServer.Values
+        SetShowGroups(catalog.Values.Count() > 1);
+        SetShowFullNames((from z in catalog.Values
                           from y in z.GetSchemaMap().Values
                           where y.GetItems().Count > 0
                           select y).Count() > 1);
 
         var nodes = treeView1.Nodes;
-        foreach (var db in dbServer.Values.OrderBy(z => z.GetRawName()))
+        foreach (var db in catalog.Values.OrderBy(z => z.GetRawName()))
         {
             TreeNode dbNode = null;
-            var qdb = tables.GetTables().Values.Where(y => y.GetName() == db.GetNodeKey().GetDatabase()).FirstOrDefault();
+            var qdb = config.GetTables().Values.Where(y => y.GetName() == db.GetNodeKey().GetDatabase()).FirstOrDefault();
             if (GetShowGroups())
             {
                 dbNode = treeView1.Nodes.Add(db.GetNodeKey().ToString(), db.GetRawName());
@@ -260,31 +260,31 @@ public sealed class SelectionTreeControl : UserControl
         return q;
     }
 
-    private void checkAllToolStripMenuItem_Click(object sender, EventArgs e)
+    private void checkAllButton_Click(object sender, EventArgs e)
     {
         SetChecked(treeView1.Nodes, true);
     }
 
-    private void SetChecked(TreeNodeCollection nodes, bool gb)
+    private void SetChecked(TreeNodeCollection nodes, bool value)
     {
         foreach (TreeNode node in nodes)
         {
-            node.Checked = gb;
-            SetChecked(node.Nodes, gb);
+            node.Checked = value;
+            SetChecked(node.Nodes, value);
         }
     }
 
-    private void checkNoneToolStripMenuItem_Click(object sender, EventArgs e)
+    private void checkNoneButton_Click(object sender, EventArgs e)
     {
         SetChecked(treeView1.Nodes, false);
     }
 
-    private void expandAllToolStripMenuItem_Click(object sender, EventArgs e)
+    private void expandAllButton_Click(object sender, EventArgs e)
     {
         treeView1.ExpandAll();
     }
 
-    private void collapseAllToolStripMenuItem_Click(object sender, EventArgs e)
+    private void collapseAllButton_Click(object sender, EventArgs e)
     {
         treeView1.CollapseAll();
     }
@@ -374,7 +374,7 @@ public sealed class SelectionTreeControl : UserControl
         checkAllButton.TabIndex = 4;
         checkAllButton.Text = StringDecoder.Decode(49302349);
         checkAllButton.UseVisualStyleBackColor = true;
-        checkAllButton.Click += new EventHandler(checkAllToolStripMenuItem_Click);
+        checkAllButton.Click += new EventHandler(checkAllButton_Click);
         // 
         // checkNoneButton
         // 
@@ -385,7 +385,7 @@ public sealed class SelectionTreeControl : UserControl
         checkNoneButton.TabIndex = 5;
         checkNoneButton.Text = StringDecoder.Decode(49302295);
         checkNoneButton.UseVisualStyleBackColor = true;
-        checkNoneButton.Click += new EventHandler(checkNoneToolStripMenuItem_Click);
+        checkNoneButton.Click += new EventHandler(checkNoneButton_Click);
         // 
         // expandAllButton
         // 
@@ -396,7 +396,7 @@ public sealed class SelectionTreeControl : UserControl
         expandAllButton.TabIndex = 2;
         expandAllButton.Text = StringDecoder.Decode(49302261);
         expandAllButton.UseVisualStyleBackColor = true;
-        expandAllButton.Click += new EventHandler(expandAllToolStripMenuItem_Click);
+        expandAllButton.Click += new EventHandler(expandAllButton_Click);
         // 
         // collapseAllButton
         // 
@@ -407,7 +407,7 @@ public sealed class SelectionTreeControl : UserControl
         collapseAllButton.TabIndex = 3;
         collapseAllButton.Text = StringDecoder.Decode(49302234);
         collapseAllButton.UseVisualStyleBackColor = true;
-        collapseAllButton.Click += new EventHandler(collapseAllToolStripMenuItem_Click);
+        collapseAllButton.Click += new EventHandler(collapseAllButton_Click);
         // 
         // label2
         // 
@@ -434,7 +434,7 @@ public sealed class SelectionTreeControl : UserControl
         Controls.Add(treeView1);
         Name = StringDecoder.Decode(49302127);
         Size = new Size(539, 257);
-        Load += new EventHandler(UserControl1_Load);
+        Load += new EventHandler(SelectionTreeControl_Load);
         ResumeLayout(false);
         PerformLayout();
     }
