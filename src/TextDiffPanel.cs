@@ -73,7 +73,7 @@ public sealed class TextDiffPanel : UserControl
 		this.captionVisible = value;
 	}
 
-	private void scriptkiddyPnl_Load(object sender, EventArgs e)
+	private void newScriptTextBox_Load(object sender, EventArgs e)
 	{
 	}
 
@@ -99,11 +99,11 @@ public sealed class TextDiffPanel : UserControl
 		// Reads and writes the lower pane directly, like OriginalText.
 		get
 		{
-			return this.newTextScripBoxt.DocumentText;
+			return this.newScriptTextBox.DocumentText;
 		}
 		set
 		{
-			this.newTextScripBoxt.DocumentText = value;
+			this.newScriptTextBox.DocumentText = value;
 		}
 	}
 
@@ -124,7 +124,7 @@ public sealed class TextDiffPanel : UserControl
 	{
 		this.splitContainer1 = new SplitContainer();
 		this.originalScriptTextBox = new PreviewBrowserControl();
-		this.newTextScripBoxt = new PreviewBrowserControl();
+		this.newScriptTextBox = new PreviewBrowserControl();
 		((ISupportInitialize)this.splitContainer1).BeginInit();
 		this.splitContainer1.Panel1.SuspendLayout();
 		this.splitContainer1.Panel2.SuspendLayout();
@@ -136,7 +136,7 @@ public sealed class TextDiffPanel : UserControl
 		this.splitContainer1.Name = StringDecoder.Decode(49314809);
 		this.splitContainer1.Orientation = Orientation.Horizontal;
 		this.splitContainer1.Panel1.Controls.Add(this.originalScriptTextBox);
-		this.splitContainer1.Panel2.Controls.Add(this.newTextScripBoxt);
+		this.splitContainer1.Panel2.Controls.Add(this.newScriptTextBox);
 		this.splitContainer1.Size = new System.Drawing.Size(1333, 596);
 		this.splitContainer1.SplitterDistance = 278;
 		this.splitContainer1.SplitterWidth = 10;
@@ -149,15 +149,15 @@ public sealed class TextDiffPanel : UserControl
 		this.originalScriptTextBox.Name = StringDecoder.Decode(49314780);
 		this.originalScriptTextBox.Size = new System.Drawing.Size(1333, 278);
 		this.originalScriptTextBox.TabIndex = 0;
-		this.newTextScripBoxt.DocumentText = string.Empty;
-		this.newTextScripBoxt.Dock = DockStyle.Fill;
-		this.newTextScripBoxt.LabelText = StringDecoder.Decode(49314737);
-		this.newTextScripBoxt.Location = new System.Drawing.Point(0, 0);
-		this.newTextScripBoxt.Margin = new Padding(21, 17, 21, 17);
-		this.newTextScripBoxt.Name = StringDecoder.Decode(49314751);
-		this.newTextScripBoxt.Size = new System.Drawing.Size(1333, 308);
-		this.newTextScripBoxt.TabIndex = 0;
-		this.newTextScripBoxt.Load += new EventHandler(this.scriptkiddyPnl_Load);
+		this.newScriptTextBox.DocumentText = string.Empty;
+		this.newScriptTextBox.Dock = DockStyle.Fill;
+		this.newScriptTextBox.LabelText = StringDecoder.Decode(49314737);
+		this.newScriptTextBox.Location = new System.Drawing.Point(0, 0);
+		this.newScriptTextBox.Margin = new Padding(21, 17, 21, 17);
+		this.newScriptTextBox.Name = StringDecoder.Decode(49314751);
+		this.newScriptTextBox.Size = new System.Drawing.Size(1333, 308);
+		this.newScriptTextBox.TabIndex = 0;
+		this.newScriptTextBox.Load += new EventHandler(this.newScriptTextBox_Load);
 		this.AutoScaleMode = AutoScaleMode.Inherit;
 		base.Controls.Add(this.splitContainer1);
 		this.Margin = new Padding(8, 7, 8, 7);
@@ -188,5 +188,5 @@ public sealed class TextDiffPanel : UserControl
 
 	private PreviewBrowserControl originalScriptTextBox;
 
-	private PreviewBrowserControl newTextScripBoxt;
+	private PreviewBrowserControl newScriptTextBox;
 }
