@@ -32,27 +32,27 @@ internal sealed partial class DatabaseSettingsPanel : UserControl
 
 	private void UpdatePanelVisibility()
 	{
-		bool visible = false;
-		bool visible2 = false;
-		bool visible3 = false;
+		bool accessVisible = false;
+		bool mySqlVisible = false;
+		bool sqlVisible = false;
 		// Exactly one settings panel is visible at a time. A kind with no case here throws.
 		switch (this.SelectedKind())
 		{
 		case DatabaseKind.Sql:
-			visible3 = true;
+			sqlVisible = true;
 			break;
 		case DatabaseKind.Access:
-			visible = true;
+			accessVisible = true;
 			break;
 		case DatabaseKind.MySql:
-			visible2 = true;
+			mySqlVisible = true;
 			break;
 		default:
 			throw new Exception(StringDecoder.Decode(49308441));
 		}
-		this.access1.Visible = visible;
-		this.mysqlcontrol1.Visible = visible2;
-		this.sqlcontrol1.Visible = visible3;
+		this.access1.Visible = accessVisible;
+		this.mysqlcontrol1.Visible = mySqlVisible;
+		this.sqlcontrol1.Visible = sqlVisible;
 	}
 
 	private SettingsPanel GetActivePanel()
@@ -140,7 +140,7 @@ internal sealed partial class DatabaseSettingsPanel : UserControl
 	{
 	}
 
-	private void btnInstall_Click(object sender, EventArgs e)
+	private void btnTest_Click(object sender, EventArgs e)
 	{
 		List<string> reference = new List<string>();
 		// Nothing is opened until the panel's own checks pass. Every message they collect is
@@ -206,7 +206,7 @@ internal sealed partial class DatabaseSettingsPanel : UserControl
 		this.cbxDbAccessType = new ComboBox();
 		this.label1 = new Label();
 		this.dbAccessPanel = new GroupBox();
-		this.btnInstall = new Button();
+		this.btnTest = new Button();
 		this.access1 = new AccessSettingsPanel();
 		this.mysqlcontrol1 = new MySqlSettingsPanel();
 		this.sqlcontrol1 = new SqlSettingsPanel();
@@ -238,14 +238,14 @@ internal sealed partial class DatabaseSettingsPanel : UserControl
 		this.dbAccessPanel.TabStop = false;
 		this.dbAccessPanel.Text = StringDecoder.Decode(49308183);
 		this.dbAccessPanel.Enter += new EventHandler(this.dbAccessPanel_Enter);
-		this.btnInstall.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
-		this.btnInstall.Location = new System.Drawing.Point(687, 350);
-		this.btnInstall.Name = StringDecoder.Decode(49308161);
-		this.btnInstall.Size = new System.Drawing.Size(138, 22);
-		this.btnInstall.TabIndex = 3;
-		this.btnInstall.Text = StringDecoder.Decode(49315315);
-		this.btnInstall.UseVisualStyleBackColor = true;
-		this.btnInstall.Click += new EventHandler(this.btnInstall_Click);
+		this.btnTest.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
+		this.btnTest.Location = new System.Drawing.Point(687, 350);
+		this.btnTest.Name = StringDecoder.Decode(49308161);
+		this.btnTest.Size = new System.Drawing.Size(138, 22);
+		this.btnTest.TabIndex = 3;
+		this.btnTest.Text = StringDecoder.Decode(49315315);
+		this.btnTest.UseVisualStyleBackColor = true;
+		this.btnTest.Click += new EventHandler(this.btnTest_Click);
 		this.access1.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
 		this.access1.Location = new System.Drawing.Point(13, 25);
 		this.access1.Margin = new Padding(4);
@@ -282,7 +282,7 @@ internal sealed partial class DatabaseSettingsPanel : UserControl
 		this.sqlcontrol1.Load += new EventHandler(this.sqlcontrol1_Load);
 		this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
 		this.AutoScaleMode = AutoScaleMode.Font;
-		base.Controls.Add(this.btnInstall);
+		base.Controls.Add(this.btnTest);
 		base.Controls.Add(this.dbAccessPanel);
 		base.Controls.Add(this.label1);
 		base.Controls.Add(this.cbxDbAccessType);
@@ -308,14 +308,14 @@ internal sealed partial class DatabaseSettingsPanel : UserControl
 
 	private SqlSettingsPanel sqlcontrol1;
 
-	private Button btnInstall;
+	private Button btnTest;
 
 	public sealed partial class ProviderItem
 	{
-		public ProviderItem(DatabaseKind _DbAccssType, string _Title)
+		public ProviderItem(DatabaseKind value, string title)
 		{
-			this.SetValue(_DbAccssType);
-			this.SetTitle(_Title);
+			this.SetValue(value);
+			this.SetTitle(title);
 		}
 
 		public override string ToString()
