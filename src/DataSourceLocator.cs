@@ -20,11 +20,11 @@ internal sealed partial class DataSourceLocator
 			if (registryKey != null)
 			{
 				string[] valueNames = registryKey.GetValueNames();
-				foreach (string source in valueNames)
+				foreach (string instanceName in valueNames)
 				{
 					DataSourceLocator.DataSourceInfo item = new DataSourceLocator.DataSourceInfo();
 					item.SetServerName(machineName);
-					item.SetInstanceName(source);
+					item.SetInstanceName(instanceName);
 					list.Add(item);
 				}
 				registryKey.Close();
@@ -67,13 +67,13 @@ internal sealed partial class DataSourceLocator
 		{
 			foreach (DataRow dataRow in SqlDataSourceEnumerator.Instance.GetDataSources().Rows)
 			{
-				string source = dataRow[StringDecoder.Decode(49313925)].ToString();
-				string source2 = dataRow[StringDecoder.Decode(49313908)].ToString();
-				string source3 = dataRow[StringDecoder.Decode(49313897)].ToString();
+				string serverName = dataRow[StringDecoder.Decode(49313925)].ToString();
+				string instanceName = dataRow[StringDecoder.Decode(49313908)].ToString();
+				string version = dataRow[StringDecoder.Decode(49313897)].ToString();
 				DataSourceLocator.DataSourceInfo item = new DataSourceLocator.DataSourceInfo();
-				item.SetServerName(source);
-				item.SetInstanceName(source2);
-				item.SetVersion(source3);
+				item.SetServerName(serverName);
+				item.SetInstanceName(instanceName);
+				item.SetVersion(version);
 				list.Add(item);
 			}
 		}
