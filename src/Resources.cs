@@ -5,14 +5,14 @@
 // class via a tool like ResGen or Visual Studio.
 [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
 [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
-internal sealed class Resources2 {
+internal sealed class Resources {
     
     private static global::System.Resources.ResourceManager ResourceMan;
     
     private static global::System.Globalization.CultureInfo resourceCulture;
     
     [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-    internal Resources2() {
+    internal Resources() {
     }
     
     /// <summary>
@@ -22,7 +22,7 @@ internal sealed class Resources2 {
         // Created lazily on first use without a lock. Two threads may each build one and either
         // may be kept, but both look up the same resources.
         if (object.ReferenceEquals(ResourceMan, null)) {
-            global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(StringDecoder.Decode(49315122), typeof(Resources2).Assembly);
+            global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(StringDecoder.Decode(49315122), typeof(Resources).Assembly);
             ResourceMan = temp;
         }
         return ResourceMan;
