@@ -206,37 +206,29 @@ public sealed partial class SearchConfig {
 
         XmlNode rootNode = doc.AppendChild(doc.CreateElement("DbReplace"));
 
-        XmlNode node8 = rootNode.AppendChild(doc.CreateElement("ReplaceAll"));
-        node8.InnerText = this.GetReplaceMode().ToString();
+        rootNode.AppendChild(doc.CreateElement("ReplaceAll")).InnerText = this.GetReplaceMode().ToString();
 
-        XmlNode node9 = rootNode.AppendChild(doc.CreateElement("SearchMethod"));
-        node9.InnerText = this.GetMatchMode().ToString();
+        rootNode.AppendChild(doc.CreateElement("SearchMethod")).InnerText = this.GetMatchMode().ToString();
 
-        XmlNode node10 = rootNode.AppendChild(doc.CreateElement("FindString"));
-        node10.InnerText = this.GetFindText();
+        rootNode.AppendChild(doc.CreateElement("FindString")).InnerText = this.GetFindText();
 
-        XmlNode node11 = rootNode.AppendChild(doc.CreateElement("ReplaceString"));
-        node11.InnerText = this.GetReplaceText();
+        rootNode.AppendChild(doc.CreateElement("ReplaceString")).InnerText = this.GetReplaceText();
 
-        XmlNode node13 = rootNode.AppendChild(doc.CreateElement("IgnoreCase"));
-        node13.InnerText = this.GetMatchCase() ? "true" : "false";
+        rootNode.AppendChild(doc.CreateElement("IgnoreCase")).InnerText = this.GetMatchCase() ? "true" : "false";
 
-        XmlNode node15 = rootNode.AppendChild(doc.CreateElement("MatchAll"));
-        node15.InnerText = this.GetMatchAll() ? "true" : "false";
+        rootNode.AppendChild(doc.CreateElement("MatchAll")).InnerText = this.GetMatchAll() ? "true" : "false";
 
-        XmlNode node14 = rootNode.AppendChild(doc.CreateElement("MatchWholeWord"));
-        node14.InnerText = this.GetWholeWord() ? "true" : "false";
+        rootNode.AppendChild(doc.CreateElement("MatchWholeWord")).InnerText = this.GetWholeWord() ? "true" : "false";
 
-        XmlNode node100 = rootNode.AppendChild(doc.CreateElement("ConnectionDetails"));
+        XmlNode connectionDetailsNode = rootNode.AppendChild(doc.CreateElement("ConnectionDetails"));
 
-        XmlNode node101 = node100.AppendChild(doc.CreateElement("ReplaceType"));
-        node101.InnerText = this.GetDatabase().GetAccessType().ToString();
+        connectionDetailsNode.AppendChild(doc.CreateElement("ReplaceType")).InnerText = this.GetDatabase().GetAccessType().ToString();
 
-        XmlNode connectionDetailsNode = node100.AppendChild(doc.CreateElement("ConnectionValues"));
+        XmlNode connectionValuesNode = connectionDetailsNode.AppendChild(doc.CreateElement("ConnectionValues"));
         foreach (KeyValuePair<string, string> pair in this.GetDatabase().Parameters) {
             // Each key becomes an element name, so a key that is not a valid XML name makes
             // CreateElement throw.
-            connectionDetailsNode.AppendChild(doc.CreateElement(pair.Key)).InnerText = pair.Value;
+            connectionValuesNode.AppendChild(doc.CreateElement(pair.Key)).InnerText = pair.Value;
         }
 
         XmlNode savedConnectionsNode = rootNode.AppendChild(doc.CreateElement("SavedConnections"));
