@@ -25,7 +25,7 @@ public sealed class ConnectionSettings
     }
 
     // The server, user name and database are connection values, kept in Parameters alone.
-    public void SetIPAddress(string value)
+    public void SetServer(string value)
     {
         this.Parameters[ServerKey] = value;
     }

@@ -100,17 +100,17 @@ internal sealed partial class DatabaseSettingsPanel : UserControl
 		settings.Parameters = this.GetActivePanel().GetParameters();
 		// Each of these keys is optional. When a key is absent, the matching field on the settings
 		// is left unset.
-		if (settings.Parameters.ContainsKey(StringDecoder.Decode(49309747)))
+		if (settings.Parameters.ContainsKey(ConnectionSettings.ServerKey))
 		{
-			settings.SetIPAddress(settings.Parameters[StringDecoder.Decode(49309747)]);
+			settings.SetServer(settings.Parameters[ConnectionSettings.ServerKey]);
 		}
-		if (settings.Parameters.ContainsKey(StringDecoder.Decode(49308385)))
+		if (settings.Parameters.ContainsKey(ConnectionSettings.UserNameKey))
 		{
-			settings.SetUserName(settings.Parameters[StringDecoder.Decode(49308385)]);
+			settings.SetUserName(settings.Parameters[ConnectionSettings.UserNameKey]);
 		}
-		if (settings.Parameters.ContainsKey(StringDecoder.Decode(49308396)))
+		if (settings.Parameters.ContainsKey(ConnectionSettings.DatabaseKey))
 		{
-			settings.SetDatabaseName(settings.Parameters[StringDecoder.Decode(49308396)]);
+			settings.SetDatabaseName(settings.Parameters[ConnectionSettings.DatabaseKey]);
 		}
 		settings.SetAccessType(this.GetActivePanel().GetAccessType());
 		return settings;

@@ -22,7 +22,7 @@ public class SearchConfigTests
         config.SetWholeWord(true);
         config.SetMatchAll(true);
         config.GetDatabase().SetAccessType(DatabaseKind.MySql);
-        config.GetDatabase().SetIPAddress("db.local");
+        config.GetDatabase().SetServer("db.local");
         config.GetDatabase().Parameters["Port"] = "3307";
         var db = new SearchConfig.TableRule("shop") ;
         db.SetEnabled(true);

@@ -13,7 +13,7 @@ public class WindowTests
     {
         var settings = new ConnectionSettings();
         settings.SetAccessType(DatabaseKind.MySql);
-        settings.SetIPAddress("db.local");
+        settings.SetServer("db.local");
         settings.Parameters["Port"] = "3307";
         var panel = new DatabaseSettingsPanel();
         panel.ApplySettings(settings);
