@@ -85,7 +85,7 @@ public class SelectionTreeTests
     }
 
     [Fact]
-    public void FindOrBuildRecordTakesThePrimaryKeyThenAUniqueIndexThenAllComparableColumns()
+    public void FindOrBuildRowKeyTakesThePrimaryKeyThenAUniqueIndexThenAllComparableColumns()
     {
         ItemDictionary catalog = Catalog(false);
         ColumnIndex customers = catalog["shop"].GetSchemaMap()[""].GetItems()["customers"];
